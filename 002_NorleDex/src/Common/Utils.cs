@@ -1,0 +1,22 @@
+using System.Text;
+using System.Security.Cryptography;
+
+namespace NorleDex.Common
+{
+    public class Utils
+    {
+        #region MD5加密
+        /// <summary>
+        /// MD5加密
+        /// </summary>
+        /// <param name="strText"></param>
+        /// <returns></returns>
+        public static string MD5Encrypt(string strText)
+        {
+            MD5CryptoServiceProvider client = new MD5CryptoServiceProvider();
+            byte[] s = client.ComputeHash(Encoding.Default.GetBytes(strText));
+            return Encoding.Default.GetString(s);
+        }
+        #endregion
+    }
+}
