@@ -1,0 +1,15 @@
+using System.Windows;
+
+namespace NorleDex
+{
+    /// <summary>
+    /// App.xaml 的交互逻辑
+    /// </summary>
+    public partial class App : Application
+    {
+        /// <summary>
+        /// 首次进入每日推荐
+        /// </summary>
+        public static bool IsFirst = true;
+    }
+}
