@@ -1,5 +1,7 @@
 using System.Windows;
 
+[assembly: ThemeInfo(ResourceDictionaryLocation.None, ResourceDictionaryLocation.SourceAssembly)]
+
 namespace NorleDex
 {
     /// <summary>

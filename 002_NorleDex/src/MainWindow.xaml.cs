@@ -48,8 +48,8 @@ namespace NorleDex
 
 
         NotifyIcon notifyIcon;
-        System.Windows.Forms.ContextMenu contextMenu1;
-        System.Windows.Forms.MenuItem menuItem1;
+        System.Windows.Forms.ContextMenuStrip contextMenu1;
+        System.Windows.Forms.ToolStripMenuItem menuItem1;
 
 
 
@@ -73,11 +73,6 @@ namespace NorleDex
         ~MainWindow()
         {
             bExit = true;
-            thTcp.Abort();
-            if (tcpTh != null)
-            {
-                tcpTh.Abort();
-            }
         }
 
         //外部请求信息接受线程
@@ -312,10 +307,9 @@ namespace NorleDex
         private void CreateIcon()
         {
             //托盘菜单功能
-            contextMenu1 = new System.Windows.Forms.ContextMenu();
-            menuItem1 = new System.Windows.Forms.MenuItem();
-            contextMenu1.MenuItems.AddRange(new System.Windows.Forms.MenuItem[] { this.menuItem1 });
-            menuItem1.Index = 0;
+            contextMenu1 = new System.Windows.Forms.ContextMenuStrip();
+            menuItem1 = new System.Windows.Forms.ToolStripMenuItem();
+            contextMenu1.Items.AddRange(new System.Windows.Forms.ToolStripItem[] { this.menuItem1 });
             menuItem1.Text = "退出应用"; ;
             menuItem1.Click += new System.EventHandler(this.menuItem1_Click);
 
@@ -325,7 +319,7 @@ namespace NorleDex
             notifyIcon.Text = "微疯客平板助手";
             notifyIcon.Icon = new System.Drawing.Icon("logo.ico");
             //关联托盘控件
-            notifyIcon.ContextMenu = this.contextMenu1;
+            notifyIcon.ContextMenuStrip = this.contextMenu1;
             notifyIcon.Visible = true;
 
 

@@ -9,6 +9,7 @@
  */
 using System;
 using System.Runtime.InteropServices;
+using System.Runtime.InteropServices.ComTypes;
 
 namespace NorleDex.Common
 {

@@ -9,6 +9,24 @@ namespace NorleDex.Controls
     /// </summary>
     public partial class BusyControl
     {
+        /// <summary>
+        /// 提示文字
+        /// </summary>
+        public string Message
+        {
+            get { return TxtMessage.Text; }
+            set { TxtMessage.Text = value; }
+        }
+
+        /// <summary>
+        /// 显示时是否遮挡界面操作
+        /// </summary>
+        public bool OpenInDispatcherAndBlockUI
+        {
+            get { return IsHitTestVisible; }
+            set { IsHitTestVisible = value; }
+        }
+
         public BusyControl()
         {
             InitializeComponent();

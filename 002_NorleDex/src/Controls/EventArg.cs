@@ -52,6 +52,22 @@ namespace NorleDex.Controls
     }
 
     /// <summary>
+    /// 壁纸控件事件参数
+    /// </summary>
+    public class WallPaperEventArgs : System.EventArgs
+    {
+        public WallPaperEventArgs(WallPaperEventType eventType, object tag)
+        {
+            EventType = eventType;
+            WallPaperItem = tag;
+        }
+
+        public WallPaperEventType EventType { get; private set; }
+
+        public object WallPaperItem { get; private set; }
+    }
+
+    /// <summary>
     /// Values follow declaration order from zero, so inserting a member shifts later numbers.
     /// </summary>
     public enum WallPaperEventType

@@ -1,4 +1,4 @@
-using NorleDex.Models.PublicStatic;
+using static NorleDex.Models.PublicStatic;
 using System;
 using System.Windows;
 using System.Windows.Controls;

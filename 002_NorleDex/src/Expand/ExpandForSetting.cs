@@ -65,7 +65,7 @@ namespace NorleDex.Expand
             XmlDocument xDoc = new XmlDocument();
             // With no resolver, loading never fetches external DTDs or entities named in the file.
             xDoc.XmlResolver = null;
-            xDoc.Load(Application.ExecutablePath + ".config");
+            xDoc.Load(setting.FilePath);
 
             XmlNode xNode;
             XmlElement xElem1;
@@ -83,7 +83,8 @@ namespace NorleDex.Expand
                 xElem2.SetAttribute("value", appValue);
                 xNode.AppendChild(xElem2);
             }
-            xDoc.Save(Application.ExecutablePath + ".config");
+            xDoc.Save(setting.FilePath);
+            ConfigurationManager.RefreshSection("appSettings");
         }
 
         /// <summary>
@@ -94,7 +95,7 @@ namespace NorleDex.Expand
         {
             XmlDocument xDoc = new XmlDocument();
             xDoc.XmlResolver = null;
-            xDoc.Load(Application.ExecutablePath + ".config");
+            xDoc.Load(setting.FilePath);
 
             XmlNode xNode;
             XmlElement xElem1;

@@ -5,7 +5,6 @@ using System.Windows.Controls.Primitives;
 using NorleDex.Common;
 using NorleDex.Common.Expand;
 using NorleDex.Common.Models.AppList;
-using NorleDex.Common.Models.Article;
 using NorleDex.Controls;
 using NorleDex.Models;
 

@@ -575,7 +575,7 @@ namespace NorleDex.WindowViews
                                     }
                                     else if (result.code == "98")
                                     {
-                                        if (PublicStatic.CurrentAppMode == AppMode.DesktopMode)
+                                        if (PublicStatic.CurrentAppMode == AppMode.Desktop)
                                         {
                                             PublicStatic.DesktopModeMainPage.ShowUserLoginWindow();
                                         }

@@ -14,7 +14,6 @@ using System.Windows.Controls.Primitives;
 using NorleDex.Common;
 using NorleDex.Common.Expand;
 using NorleDex.Common.Models.RecommendSearch;
-using NorleDex.Components;
 using NorleDex.Controls;
 using NorleDex.Models;
 

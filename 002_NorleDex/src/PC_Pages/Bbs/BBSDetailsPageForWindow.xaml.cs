@@ -18,7 +18,6 @@ using NorleDex.Common.Models.Bbs;
 using System.Collections.ObjectModel;
 using System.Net.Http;
 using NorleDex.Controls;
-using NorleDex.Windows;
 using Windows.UI.Core;
 using NorleDex.Expand;
 

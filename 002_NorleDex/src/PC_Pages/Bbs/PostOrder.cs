@@ -10,3 +10,19 @@ namespace NorleDex.PC_Pages.Bbs
         Best,
     };
 }
+
+namespace NorleDex.PC_Pages.Bbs
+{
+    /// <summary>
+    /// 帖子排序改变的事件参数
+    /// </summary>
+    public class PostOrderChangedArgs
+    {
+        public PostOrderChangedArgs(PostOrder orderId)
+        {
+            OrderId = orderId;
+        }
+
+        public PostOrder OrderId { get; private set; }
+    }
+}

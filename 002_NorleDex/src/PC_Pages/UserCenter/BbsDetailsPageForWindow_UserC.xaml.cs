@@ -655,7 +655,7 @@ namespace NorleDex.PC_Pages.UserCenter
                                     else if (result.code == "98")
                                     {
                                         if (PublicStatic.CurrentAppMode ==
-                                            PublicCurrentAppMode.WindowsDesktop)
+                                            AppMode.Desktop)
                                         {
                                             PublicStatic.DesktopModeMainPage.ShowUserLoginWindow();
                                         }

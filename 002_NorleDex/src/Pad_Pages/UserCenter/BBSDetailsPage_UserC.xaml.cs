@@ -10,7 +10,6 @@ using System.Windows.Input;
 using System.Windows.Media;
 using System.Windows.Media.Imaging;
 using NorleDex.Common;
-using NorleDex.Common.Enums;
 using NorleDex.Common.Expand;
 using NorleDex.Common.Models;
 using NorleDex.Common.Models.Bbs;

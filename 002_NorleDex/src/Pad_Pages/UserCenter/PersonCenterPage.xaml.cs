@@ -26,7 +26,7 @@ namespace NorleDex.Pad_Pages.UserCenter
     /// <summary>
     /// PersonCenterPage.xaml 的交互逻辑
     /// </summary>
-    public partial class PersonCenterPage : Page, INotifyPropertyChanged
+    public partial class PersonCenterPage : System.Windows.Controls.Page, INotifyPropertyChanged
     {
         /// <summary>
         /// Member whose profile, list and follow toggle are requested; ViewUserInfo replaces it

@@ -11,7 +11,6 @@ using System.Windows.Controls;
 using System.Windows.Controls.Primitives;
 using System.Collections.ObjectModel;
 using NorleDex.Common;
-using NorleDex.Common.Expand.WPF;
 using System.Windows.Input;
 namespace NorleDex.Pad_Pages.UserCenter
 {

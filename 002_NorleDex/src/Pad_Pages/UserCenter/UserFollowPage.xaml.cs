@@ -10,7 +10,6 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Collections.ObjectModel;
 using NorleDex.Common;
-using NorleDex.Common.Expand.WPF;
 using System.Windows.Input;
 namespace NorleDex.Pad_Pages.UserCenter
 {

@@ -18,7 +18,7 @@ namespace NorleDex.Pad_Pages.WanJi
         public CompassPage()
         {
             InitializeComponent();
-            NorleDex.Models.PublicStatic.PadModeMainPage.SetNavControlMenuType(Controls.NavControlForPage.MenuType.BtnForWanji);
+            NorleDex.Models.PublicStatic.PadModeMainPage?.SetNavControlMenuType(Controls.NavControlForPage.MenuType.BtnForWanji);
             NorleDex.Models.PublicStatic.CurrentPageKey = "WanJiCompass";
             this.compassManager = Compass.GetDefault();
             if (compassManager != null)
@@ -42,6 +42,17 @@ namespace NorleDex.Pad_Pages.WanJi
                 area_NoCompass.Visibility = Visibility.Visible;
             }
             Loaded += CompassPage_Loaded;
+        }
+
+        private void CompassPage_Loaded(object sender, RoutedEventArgs e)
+        {
+            Loaded -= CompassPage_Loaded;
+            if (compassManager != null)
+            {
+                compassManager.ReadingChanged += compassManager_ReadingChanged;
+                geolocatorManager.StatusChanged += Geolocator_StatusChanged;
+                geolocatorManager.PositionChanged += Geolocator_PositionChanged;
+            }
         }
 
         private void compassManager_ReadingChanged(Compass sender, CompassReadingChangedEventArgs args)

@@ -10,7 +10,7 @@ using System.Windows.Documents;
 using System.Windows.Input;
 using System.Windows.Media.Animation;
 using NorleDex.Common;
-using NorleDex.Controls.NavControlForPage;
+using static NorleDex.Controls.NavControlForPage;
 using NorleDex.Expand;
 using NorleDex.Models;
 using NorleDex.WindowViews.WanJi;

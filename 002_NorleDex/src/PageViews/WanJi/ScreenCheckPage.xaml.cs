@@ -2,7 +2,7 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Controls.Primitives;
 using System.Windows.Media.Animation;
-using NorleDex.Controls.NavControlForPage;
+using static NorleDex.Controls.NavControlForPage;
 using NorleDex.WindowViews.WanJi;
 
 namespace NorleDex.PageViews.WanJi

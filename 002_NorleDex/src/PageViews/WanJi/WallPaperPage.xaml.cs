@@ -11,7 +11,7 @@ using System.Windows.Input;
 using System.Windows.Media.Animation;
 using NorleDex.Common;
 using NorleDex.Controls;
-using NorleDex.Controls.NavControlForPage;
+using static NorleDex.Controls.NavControlForPage;
 using NorleDex.Models;
 using NorleDex.WindowViews.WanJi;
 

@@ -14,7 +14,6 @@ using NorleDex.Common.Models;
 using NorleDex.Controls;
 using NorleDex.Expand;
 using NorleDex.Models;
-using NorleDex.ViewModels;
 
 namespace NorleDex.WindowViews.UserCenter
 {

@@ -12,7 +12,6 @@ using NorleDex.Common.Models.UserCenter;
 using NorleDex.Controls;
 using NorleDex.Models;
 using NorleDex.PC_Pages.UserCenter;
-using NorleDex.WindowViews.Classification;
 
 namespace NorleDex.WindowViews.UserCenter
 {

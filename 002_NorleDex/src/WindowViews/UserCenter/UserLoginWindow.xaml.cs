@@ -8,7 +8,6 @@ using NorleDex.Common;
 using NorleDex.Common.Expand;
 using NorleDex.Common.Models;
 using NorleDex.Controls;
-using NorleDex.ViewModels;
 
 namespace NorleDex.WindowViews.UserCenter
 {

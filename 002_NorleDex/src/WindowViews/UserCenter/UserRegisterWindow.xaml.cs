@@ -7,7 +7,7 @@ using NorleDex.Common;
 using NorleDex.Common.Expand;
 using NorleDex.Common.Models;
 using NorleDex.Controls;
-using NorleDex.Controls.LoginControlForPage;
+using static NorleDex.Controls.LoginControlForPage;
 using NorleDex.Models;
 
 namespace NorleDex.WindowViews.UserCenter

@@ -475,7 +475,7 @@ namespace NorleDex.WindowViews.WanJi
                 {
                     switch (eventArgs.EventType)
                     {
-                        case WallPaperEventType.Delete:
+                        case WallPaperEventType.ImageDelete:
                             // The file is deleted only after the user confirms with Yes.
                             if (System.Windows.MessageBoxResult.Yes == System.Windows.MessageBox.Show("删除后不可恢复，确认删除？", "删除确认", System.Windows.MessageBoxButton.YesNo, System.Windows.MessageBoxImage.Warning))
                             {

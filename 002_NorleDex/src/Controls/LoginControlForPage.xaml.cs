@@ -1,0 +1,95 @@
+using System;
+using System.Collections.Generic;
+using System.Threading.Tasks;
+using System.Windows;
+using System.Windows.Controls;
+using NorleDex.Common;
+using NorleDex.Common.Expand;
+using NorleDex.Common.Models;
+using NorleDex.Models;
+using NorleDex.WindowViews.UserCenter;
+
+namespace NorleDex.Controls
+{
+    /// <summary>
+    /// 平板模式登录面板：登录与 UserLoginWindow 相同，注册打开 UserRegisterWindow
+    /// </summary>
+    public partial class LoginControlForPage : UserControl
+    {
+        public enum ClickType
+        {
+            login,
+            register,
+            cancel
+        }
+
+        public class LoginControlEventArgs : EventArgs
+        {
+            public LoginControlEventArgs(ClickType clickType, bool isSuccess)
+            {
+                ClickType = clickType;
+                IsSuccess = isSuccess;
+            }
+
+            public ClickType ClickType { get; private set; }
+
+            public bool IsSuccess { get; private set; }
+        }
+
+        public event EventHandler<LoginControlEventArgs> LoginClick;
+
+        public LoginControlForPage()
+        {
+            InitializeComponent();
+        }
+
+        private async void BtnForLogin_Click(object sender, RoutedEventArgs e)
+        {
+            if (TxtUserName.Text == "" || TxtUserName.Text == "请输入用户名")
+            {
+                LoginTip.Text = "用户名不能为空";
+                return;
+            }
+            if (TxtPassword.Password == "")
+            {
+                LoginTip.Text = "密码不能为空";
+                return;
+            }
+            BtnForLogin.IsEnabled = false;
+            try
+            {
+                var jsonData = new Dictionary<string, string>() { { "user_name", TxtUserName.Text }, { "user_password", TxtPassword.Password } };
+                var loginResult = (await HttpHelp.PostParams("http://winapi.example/user/login", jsonData)).Deserialize<HttpResult>();
+                if (loginResult.code == "99")
+                {
+                    PublicStatic.NowCommonInfo.IsLogined = true;
+                    PublicStatic.NowUserInfo = loginResult;
+                    UserData nowUserData = new UserData(TxtUserName.Text, TxtPassword.Password, "login");
+                    await Task.Factory.StartNew(() => { UserDataCacheHelper.SetClientUsers(nowUserData); });
+                    LoginClick?.Invoke(this, new LoginControlEventArgs(ClickType.login, true));
+                }
+                else
+                {
+                    LoginTip.Text = loginResult.msg + " " + loginResult.error_msg;
+                }
+            }
+            catch
+            {
+                LoginTip.Text = "网络连接出错，请稍后重试";
+            }
+            BtnForLogin.IsEnabled = true;
+        }
+
+        private void BtnForRegister_Click(object sender, RoutedEventArgs e)
+        {
+            var win = new UserRegisterWindow();
+            win.LoginClick += (s, args) => LoginClick?.Invoke(this, new LoginControlEventArgs(ClickType.register, args.IsSuccess));
+            win.ShowDialog();
+        }
+
+        private void BtnForCancel_Click(object sender, RoutedEventArgs e)
+        {
+            LoginClick?.Invoke(this, new LoginControlEventArgs(ClickType.cancel, false));
+        }
+    }
+}
