@@ -146,8 +146,13 @@ namespace NorleDex.Common
                 using (var inStreamDecrypt = new CryptoStream(inFs, r.CreateDecryptor(), CryptoStreamMode.Read))
                 { 
                     //从CypherStream读取块
-                    inStreamDecrypt.Read(buffer, 0, buffer.Length);
-                    str = Encoding.Unicode.GetString(buffer);
+                    int read, total = 0;
+                    while ((read = inStreamDecrypt.Read(buffer, total, buffer.Length - total)) > 0)
+                    {
+                        total += read;
+                    }
+                    //去掉末尾的 SHA256 校验值
+                    str = Encoding.Unicode.GetString(buffer, 0, total - 32);
                 }
             }
 
