@@ -47,7 +47,7 @@ namespace NorleDex.Controls
         {
             // Hands the http or mailto link to the shell so the default browser or mail client
             // opens it; marking it handled stops the window from trying to navigate itself.
-            Process.Start(new ProcessStartInfo(e.Uri.AbsoluteUri));
+            Process.Start(new ProcessStartInfo(e.Uri.AbsoluteUri) { UseShellExecute = true });
             e.Handled = true;
         }
     }

@@ -89,6 +89,7 @@ namespace NorleDex.Controls
         private void area_LoginOut_MouseLeftButtonUp(object sender, System.Windows.Input.MouseButtonEventArgs e)
         {
             PublicStatic.NowCommonInfo.IsLogined = false;
+            PublicStatic.NowCommonInfo.CookeiCollection = null;
             PublicStatic.NowUserInfo = null;
             UserDataCacheHelper.ClearClientUsers();
             PublicStatic.DesktopModeMainPage.LoginOut();

@@ -26,7 +26,7 @@ namespace NorleDex.Controls
 
         private void BtnForSearch_Click(object sender, RoutedEventArgs e)
         {
-            var uri = new Uri("Pad_Pages/SearchPage.xaml", UriKind.RelativeOrAbsolute);
+            var uri = new Uri("/Pad_Pages/SearchPage.xaml", UriKind.RelativeOrAbsolute);
             PadModeMainPage.FrameForPage.NavigationService.Navigate(uri);
         }
 
@@ -53,7 +53,7 @@ namespace NorleDex.Controls
         {
             if (NowCommonInfo.IsLogined)
             {
-                var uri = new Uri("Pad_Pages/RecommendTypePage.xaml", UriKind.RelativeOrAbsolute);
+                var uri = new Uri("/PageViews/RecommendTypePage.xaml", UriKind.RelativeOrAbsolute);
                 PadModeMainPage.FrameForPage.NavigationService.Navigate(uri);
                 return;
             }

@@ -68,7 +68,7 @@ namespace NorleDex.PageViews
 			// page the frame already shows.
 			if (UCPadFrame.NavigationService.Content == null)
 			{
-				UCPadFramePage.NavigationService.Navigate(new Uri("Pad_Pages/UserCenter/PostManagerPage.xaml", UriKind.Relative));
+				UCPadFramePage.NavigationService.Navigate(new Uri("/Pad_Pages/UserCenter/PostManagerPage.xaml", UriKind.Relative));
 			}
 		}
 
@@ -156,19 +156,19 @@ namespace NorleDex.PageViews
 				switch (tb.Name)
 				{
 					case "TxtPost":
-						uri = new Uri("Pad_Pages/UserCenter/PostManagerPage.xaml", UriKind.Relative);
+						uri = new Uri("/Pad_Pages/UserCenter/PostManagerPage.xaml", UriKind.Relative);
 						break;
 					case "TxtShared":
-						uri = new Uri("Pad_Pages/UserCenter/UserSharePage.xaml", UriKind.Relative);
+						uri = new Uri("/WindowViews/UserCenter/UserSharePageForWindow.xaml", UriKind.Relative);
 						break;
 					case "TxtDownload":
-						uri = new Uri("Pad_Pages/UserCenter/UserDownloadPage.xaml", UriKind.Relative);
+						uri = new Uri("/Pad_Pages/UserCenter/UserDownloadPage.xaml", UriKind.Relative);
 						break;
 					case "TxtCollection":
-						uri = new Uri("Pad_Pages/UserCenter/UserCollectionPage.xaml", UriKind.Relative);
+						uri = new Uri("/Pad_Pages/UserCenter/UserCollectionPage.xaml", UriKind.Relative);
 						break;
 					case "TxtInbox":
-						uri = new Uri("Pad_Pages/UserCenter/UserInBoxPage.xaml", UriKind.Relative);
+						uri = new Uri("/Pad_Pages/UserCenter/UserInBoxPage.xaml", UriKind.Relative);
 						break;
 					case "TxtFollow":
 						// Follow and fans share one page type; the argument "1" selects follows
@@ -181,7 +181,7 @@ namespace NorleDex.PageViews
 						this.UCPadFramePage.NavigationService.Navigate(result);
 						break;
 					case "TxtIntegral":
-						uri = new Uri("Pad_Pages/UserCenter/UserIntegralPage.xaml", UriKind.Relative);
+						uri = new Uri("/Pad_Pages/UserCenter/UserIntegralPage.xaml", UriKind.Relative);
 						break;
 
 				}

@@ -159,7 +159,7 @@ namespace NorleDex.WindowViews
             }
             else
             {
-                Uri url = new Uri("PC_Pages/EveryDayRecommendPageForWindow.xaml", UriKind.Relative);
+                Uri url = new Uri("/WindowViews/EveryDayRecommendPageForWindow.xaml", UriKind.Relative);
                 SetNavState("AppEveryDayRecommend");
                 RecommendPageFrame.NavigationService.Navigate(url);
             }
@@ -332,11 +332,11 @@ namespace NorleDex.WindowViews
                 {
                     case "BtnForEveryRecommend":
                         SetNavState("AppEveryDayRecommend");
-                        RecommendPageFrame.NavigationService.Navigate(new Uri("PC_Pages/EveryDayRecommendPageForWindow.xaml", UriKind.Relative));
+                        RecommendPageFrame.NavigationService.Navigate(new Uri("/WindowViews/EveryDayRecommendPageForWindow.xaml", UriKind.Relative));
                         break;
                     case "BtnForPersonRecommend":
                         SetNavState("AppUserRecommend");
-                        RecommendPageFrame.NavigationService.Navigate(new Uri("PC_Pages/PersonRecommendPageForWindow.xaml", UriKind.Relative));
+                        RecommendPageFrame.NavigationService.Navigate(new Uri("/WindowViews/PersonRecommendPageForWindow.xaml", UriKind.Relative));
                         break;
                     // Category entries do not navigate; they only expand their list and restyle
                     // its edge rows, and navigation happens when an item in that list is selected.
@@ -551,7 +551,7 @@ namespace NorleDex.WindowViews
             // log in first.
             if (PublicStatic.NowCommonInfo.IsLogined)
             {
-                var u = new Uri("PC_Pages/RecommendTypePageForWindow.xaml", UriKind.RelativeOrAbsolute);
+                var u = new Uri("/PC_Pages/RecommendTypePageForWindow.xaml", UriKind.RelativeOrAbsolute);
                 if (RecommendPageFrame != null)
                 {
                     RecommendPageFrame.NavigationService.Navigate(u);

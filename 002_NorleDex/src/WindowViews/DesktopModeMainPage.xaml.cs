@@ -70,32 +70,32 @@ namespace NorleDex.WindowViews
             // recommendation page.
             if (string.IsNullOrEmpty(PublicStatic.CurrentPageKey))
             {
-                target=new Uri("PC_Pages/AppRecommendMainPage.xaml",UriKind.Relative);
+                target=new Uri("/WindowViews/AppRecommendMainPage.xaml",UriKind.Relative);
             }
             else if (PublicStatic.CurrentPageKey.StartsWith("App"))
             {
-                target= new Uri("PC_Pages/AppRecommendMainPage.xaml", UriKind.Relative);
+                target= new Uri("/WindowViews/AppRecommendMainPage.xaml", UriKind.Relative);
                 SetTopMenuSelected(BtnForAppMenu.Name);
             }
             else if (PublicStatic.CurrentPageKey.StartsWith("WanJi"))
             {
-                target= new Uri("PC_Pages/WanJi/WanJiMainPageForWindow.xaml", UriKind.Relative);
+                target= new Uri("/WindowViews/WanJi/WanJiMainPageForWindow.xaml", UriKind.Relative);
                 SetTopMenuSelected(BtnForWanji.Name);
             }
             else if (PublicStatic.CurrentPageKey.StartsWith("Bbs"))
             {
-                target= new Uri("PC_Pages/Bbs/BbsMainPageForWindow.xaml", UriKind.Relative);
+                target= new Uri("/PC_Pages/Bbs/BbsMainPageForWindow.xaml", UriKind.Relative);
                 SetTopMenuSelected(BtnForDiscuss.Name);
             }
             else if (PublicStatic.CurrentPageKey.StartsWith("User"))
             {
                 // No top tab is highlighted for the user area, because it has no entry among the
                 // three top buttons.
-                target= new Uri("PC_Pages/UserCenter/UserCenterPageForWindow.xaml", UriKind.Relative);
+                target= new Uri("/WindowViews/UserCenter/UserCenterPageForWindow.xaml", UriKind.Relative);
             }
             else
             {
-                target = new Uri("PC_Pages/AppRecommendMainPage.xaml", UriKind.Relative);
+                target = new Uri("/WindowViews/AppRecommendMainPage.xaml", UriKind.Relative);
             }
             FrameForPage.Navigate(target);
 
@@ -134,7 +134,7 @@ namespace NorleDex.WindowViews
                     case "BtnForAppMenu":
                         {
                             //跳转到推荐
-                            var target = new Uri("PC_Pages/AppRecommendMainPage.xaml", UriKind.Relative);
+                            var target = new Uri("/WindowViews/AppRecommendMainPage.xaml", UriKind.Relative);
                             // Navigating only when the source differs keeps a repeated click on
                             // the current tab from reloading the page.
                             if (FrameForPage.NavigationService.CurrentSource != target)
@@ -149,7 +149,7 @@ namespace NorleDex.WindowViews
                     case "BtnForWanji":
                         {
                             //跳转到玩机
-                            var target = new Uri("PC_Pages/WanJi/WanJiMainPageForWindow.xaml", UriKind.Relative);
+                            var target = new Uri("/WindowViews/WanJi/WanJiMainPageForWindow.xaml", UriKind.Relative);
                             if (FrameForPage.NavigationService.CurrentSource != target)
                             {
                                 FrameForPage.NavigationService.Navigate(target);
@@ -160,7 +160,7 @@ namespace NorleDex.WindowViews
                     case "BtnForDiscuss":
                         {
                             //跳转到讨论
-                            var target = new Uri("PC_Pages/Bbs/BbsMainPageForWindow.xaml", UriKind.Relative);
+                            var target = new Uri("/PC_Pages/Bbs/BbsMainPageForWindow.xaml", UriKind.Relative);
                             if (FrameForPage.NavigationService.CurrentSource != target)
                             {
                                 FrameForPage.NavigationService.Navigate(target);
@@ -225,7 +225,7 @@ namespace NorleDex.WindowViews
                     case "BtnForUser"://进入个人中心
                         {
                             //跳转到个人中心
-                            var target = new Uri("PC_Pages/UserCenter/UserCenterPageForWindow.xaml", UriKind.Relative);
+                            var target = new Uri("/WindowViews/UserCenter/UserCenterPageForWindow.xaml", UriKind.Relative);
 
                             // Same check as the top tabs: a repeated click on the user area does
                             // not navigate again.

@@ -491,7 +491,7 @@ namespace NorleDex.PC_Pages.Bbs
             {
                 // Opens the store page for MSID in the default browser, then records the download
                 // on the server. Errors are swallowed.
-                System.Diagnostics.Process.Start(string.Format("http://apps.microsoft.com/windows/zh-cn/app/{0}", MSID));
+                System.Diagnostics.Process.Start(new ProcessStartInfo(string.Format("http://apps.microsoft.com/windows/zh-cn/app/{0}", MSID)) { UseShellExecute = true });
                 //记录下载历史
                 await HttpHelp.GetString(string.Format("http://api.forum.example/history/add?id={0}", id.ToString()));
             }
@@ -529,7 +529,7 @@ namespace NorleDex.PC_Pages.Bbs
         {
             try
             {
-                System.Diagnostics.Process.Start(string.Format("http://apps.microsoft.com/windows/zh-cn/app/{0}", MSID));
+                System.Diagnostics.Process.Start(new ProcessStartInfo(string.Format("http://apps.microsoft.com/windows/zh-cn/app/{0}", MSID)) { UseShellExecute = true });
                 await HttpHelp.GetString(string.Format("http://api.forum.example/history/add?id={0}", id.ToString()));
             }
             catch { }
@@ -721,7 +721,7 @@ namespace NorleDex.PC_Pages.Bbs
             if (Uri.TryCreate(link, UriKind.Absolute, out linkUri)
                 && (linkUri.Scheme == Uri.UriSchemeHttp || linkUri.Scheme == Uri.UriSchemeHttps || linkUri.Scheme == "ms-windows-store"))
             {
-                Process.Start(new ProcessStartInfo(link));
+                Process.Start(new ProcessStartInfo(link) { UseShellExecute = true });
             }
             e.Handled = true;
         }

@@ -575,9 +575,9 @@ namespace NorleDex.PC_Pages.UserCenter
         {
             try
             {
-                System.Diagnostics.Process.Start(
+                System.Diagnostics.Process.Start(new System.Diagnostics.ProcessStartInfo(
                     string.Format("http://apps.microsoft.com/windows/zh-cn/app/{0}",
-                    this.MSID));
+                    this.MSID)) { UseShellExecute = true });
                 await HttpHelp.GetString(string.Format("http://api.forum.example/history/add?id={0}", id.ToString()));
             }
             catch

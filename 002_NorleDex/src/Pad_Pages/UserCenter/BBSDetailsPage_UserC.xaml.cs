@@ -1177,7 +1177,7 @@ namespace NorleDex.Pad_Pages.UserCenter
             {
                 var url = @"http://apps.microsoft.com/windows/zh-cn/app/" + MSID;
 
-                System.Diagnostics.Process.Start(url);
+                System.Diagnostics.Process.Start(new System.Diagnostics.ProcessStartInfo(url) { UseShellExecute = true });
 
 
                 await

@@ -51,7 +51,7 @@ namespace NorleDex.WindowViews.UserCenter
             // request finishes or fails.
             await GetUserInfoCount();
             NavForUserCenter.SetCurrentSeclection(NavForUserCenterWindow.UserCenterType.Tiezi);
-            this.RecommendPageFrame.NavigationService.Navigate(new Uri(@"PC_Pages/UserCenter/PostManagerPageForWindow.xaml", UriKind.Relative));
+            this.RecommendPageFrame.NavigationService.Navigate(new Uri(@"/PC_Pages/UserCenter/PostManagerPageForWindow.xaml", UriKind.Relative));
         }
 
         /// <summary>
@@ -137,27 +137,27 @@ namespace NorleDex.WindowViews.UserCenter
             {
                 case NavForUserCenterWindow.UserCenterType.Tiezi:
                     {
-                        uri = new Uri(@"PC_Pages/UserCenter/PostManagerPageForWindow.xaml", UriKind.Relative);
+                        uri = new Uri(@"/PC_Pages/UserCenter/PostManagerPageForWindow.xaml", UriKind.Relative);
                         break;
                     }
                 case NavForUserCenterWindow.UserCenterType.Collect:
                     {
-                        uri = new Uri(@"PC_Pages/UserCenter/UserCollectionPageForWindow.xaml", UriKind.Relative);
+                        uri = new Uri(@"/WindowViews/UserCenter/UserCollectionPageForWindow.xaml", UriKind.Relative);
                         break;
                     }
                 case NavForUserCenterWindow.UserCenterType.Share:
                     {
-                        uri = new Uri(@"PC_Pages/UserCenter/UserSharePageForWindow.xaml", UriKind.Relative);
+                        uri = new Uri(@"/WindowViews/UserCenter/UserSharePageForWindow.xaml", UriKind.Relative);
                         break;
                     }
                 case NavForUserCenterWindow.UserCenterType.Download:
                     {
-                        uri = new Uri(@"PC_Pages/UserCenter/UserDownloadPageForWindow.xaml", UriKind.Relative);
+                        uri = new Uri(@"/WindowViews/UserCenter/UserDownloadPageForWindow.xaml", UriKind.Relative);
                         break;
                     }
                 case NavForUserCenterWindow.UserCenterType.Email:
                     {
-                        uri = new Uri(@"PC_Pages/UserCenter/UserInBoxPageForWindow.xaml", UriKind.Relative);
+                        uri = new Uri(@"/PC_Pages/UserCenter/UserInBoxPageForWindow.xaml", UriKind.Relative);
                         break;
                     }
                 case NavForUserCenterWindow.UserCenterType.Attention:
@@ -177,12 +177,12 @@ namespace NorleDex.WindowViews.UserCenter
 
                 case NavForUserCenterWindow.UserCenterType.Integral:
                     {                        
-                        uri = new Uri(@"PC_Pages/UserCenter/UserIntegralPageForWindow.xaml", UriKind.Relative);
+                        uri = new Uri(@"/PC_Pages/UserCenter/UserIntegralPageForWindow.xaml", UriKind.Relative);
                         break;
                     }
                 default:
                     // Any unlisted type falls back to the posts page, the same page shown on load.
-                    uri = new Uri(@"PC_Pages/UserCenter/PostManagerPageForWindow.xaml", UriKind.Relative);
+                    uri = new Uri(@"/PC_Pages/UserCenter/PostManagerPageForWindow.xaml", UriKind.Relative);
                     break;
             }
             if (uri != null)

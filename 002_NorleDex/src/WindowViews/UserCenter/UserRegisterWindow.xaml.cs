@@ -212,7 +212,7 @@ namespace NorleDex.WindowViews.UserCenter
         /// <param name="e"></param>
         private void Hyperlink_OnClick(object sender, RoutedEventArgs e)
         {
-            System.Diagnostics.Process.Start("http://www.portal.example/html/user_notice.html");
+            System.Diagnostics.Process.Start(new System.Diagnostics.ProcessStartInfo("http://www.portal.example/html/user_notice.html") { UseShellExecute = true });
         }
 
         /// <summary>

@@ -78,7 +78,7 @@ namespace NorleDex.WindowViews.UserCenter
         {
             await GetShareList();
             VisualHelp.GetVerticalScrollBar(ListViewForArticle).ValueChanged += scrollBar_ValueChanged;
-            PublicStatic.MainPageForWindow.MoveToTop += MainPageForWindow_MoveToTop;
+            if (PublicStatic.MainPageForWindow != null) PublicStatic.MainPageForWindow.MoveToTop += MainPageForWindow_MoveToTop;
         }
 
         private void MainPageForWindow_MoveToTop(object sender, System.EventArgs e)

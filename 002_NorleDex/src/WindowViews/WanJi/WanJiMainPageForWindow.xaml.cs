@@ -58,7 +58,7 @@ namespace NorleDex.WindowViews.WanJi
             }
             else
             {
-                FrameForPage.Navigate(new Uri("PC_Pages/WanJi/DeviceInfoPageForWindow.xaml", UriKind.Relative));
+                FrameForPage.Navigate(new Uri("/WindowViews/WanJi/DeviceInfoPageForWindow.xaml", UriKind.Relative));
                 WanJiNav.SetCurrentSelection(WanJiType.DeviceInfo);
             }
         }
@@ -69,28 +69,28 @@ namespace NorleDex.WindowViews.WanJi
             {
 
                 case WanJiType.SpeedUp:
-                    FrameForPage.Navigate(new Uri("PC_Pages/Wanji/SpeedSpeedUpPageForWindow.xaml", UriKind.Relative));
+                    FrameForPage.Navigate(new Uri("/Pad_Pages/WanJi/SystemSpeedUpPage.xaml", UriKind.Relative));
                     break;
                 case WanJiType.SystenClean:
-                    FrameForPage.Navigate(new Uri("PC_Pages/WanJi/SystemCleanUpPageForWindow.xaml", UriKind.Relative));
+                    FrameForPage.Navigate(new Uri("/PageViews/WanJi/SystemCleanUpPage.xaml", UriKind.Relative));
                     break;
                 case WanJiType.Compass:
-                    FrameForPage.Navigate(new Uri("PC_Pages/WanJi/CompassPageForWindow.xaml", UriKind.Relative));
+                    FrameForPage.Navigate(new Uri("/Pad_Pages/WanJi/CompassPage.xaml", UriKind.Relative));
                     break;
                 case WanJiType.WallPaper:
-                    FrameForPage.Navigate(new Uri("PC_Pages/WanJi/WallPaperPageForWindow.xaml", UriKind.Relative));
+                    FrameForPage.Navigate(new Uri("/WindowViews/WanJi/WallPaperPageForWindow.xaml", UriKind.Relative));
                     break;
                 case WanJiType.BatteryManager:
-                    FrameForPage.Navigate(new Uri("PC_Pages/WanJi/BatteryManagerPageForWindow.xaml", UriKind.Relative));
+                    FrameForPage.Navigate(new Uri("/WindowViews/WanJi/BatteryManagerPageForWindow.xaml", UriKind.Relative));
                     break;
                 case WanJiType.NetworkSpeedTest:
-                    FrameForPage.Navigate(new Uri("PC_Pages/WanJi/NetworkSpeedTestPageForWindow.xaml", UriKind.Relative));
+                    FrameForPage.Navigate(new Uri("/WindowViews/WanJi/NetworkSpeedTestPageForWindow.xaml", UriKind.Relative));
                     break;
                 case WanJiType.DeviceInfo:
-                    FrameForPage.Navigate(new Uri("PC_Pages/WanJi/DeviceInfoPageForWindow.xaml", UriKind.Relative));
+                    FrameForPage.Navigate(new Uri("/WindowViews/WanJi/DeviceInfoPageForWindow.xaml", UriKind.Relative));
                     break;
                 case WanJiType.ScreenCheck:
-                    FrameForPage.Navigate(new Uri("PC_Pages/WanJi/ScreenCheckPageForWindow.xaml", UriKind.Relative));
+                    FrameForPage.Navigate(new Uri("/WindowViews/WanJi/ScreenCheckPageForWindow.xaml", UriKind.Relative));
                     break;
                 default:
                     ToastHelp.ShowPadToast("该功能即将开放", 2);
