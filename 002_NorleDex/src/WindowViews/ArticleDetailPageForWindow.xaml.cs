@@ -290,6 +290,8 @@ namespace NorleDex.WindowViews
                         BtnForDingCount.Text = model.detail.top_count;
                         PublicStatic.NowSelectedShareApp.id = model.detail.appinfo.id;
                         PublicStatic.NowSelectedShareApp.logo = model.detail.appinfo.logo;
+                        PublicStatic.NowSelectedShareApp.ms_id = model.detail.appinfo.ms_id;
+                        PublicStatic.NowSelectedShareApp.title = model.detail.appinfo.title;
                         if (model.top_users != null)
                         {
                             ListForTopUsers.Clear();

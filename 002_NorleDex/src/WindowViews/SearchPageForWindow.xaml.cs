@@ -176,6 +176,10 @@ namespace NorleDex.WindowViews
                     {
                         oppsControl.SetTip("网络异常,请稍候重试");
                     }
+                    if (!LayoutGrid.Children.Contains(oppsControl))
+                    {
+                        LayoutGrid.Children.Add(oppsControl);
+                    }
                 }
                 ToastHelp.ShowPadToast("网络异常", 2);
             }

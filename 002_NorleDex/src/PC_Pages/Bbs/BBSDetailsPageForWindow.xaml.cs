@@ -341,6 +341,7 @@ namespace NorleDex.PC_Pages.Bbs
             {
                 //反序列化成BBS论坛详情对象
                 BBSDetailsContentDM content = str.Deserialize<BBSDetailsContentDM>();
+                MSID = content.ms_id;
                 // A value of 1 means the current user has already favorited the post, so the
                 // filled icon set is used from the start.
                 if (content.is_favorite == 1)
