@@ -182,6 +182,7 @@ namespace NorleDex.PC_Pages
                             nextPage = jsonModel.pager.current + 1;
                             totalPages = jsonModel.pager.totalPages;
                         }
+                        ListViewForApp.Visibility = Visibility.Visible;
                         foreach (var item in jsonModel.applist)
                         {
                             ListForDownloadApp.Add(item);
