@@ -40,6 +40,11 @@ namespace NorleDex.WindowViews.WanJi
 
         private ObservableCollection<WallPaperImageItem> imageList = new ObservableCollection<WallPaperImageItem>();
 
+        private void WallPaperImageControl_WallPaperEvent(WallPaperImageControl sender, WallPaperEventArgs e)
+        {
+            wallPaperCommand.Execute(e);
+        }
+
         public WallPaperPageForWindow()
         {
             InitializeComponent();
