@@ -76,6 +76,22 @@ namespace NorleDex.Tests
         }
 
         [Fact]
+        public async Task HttpHelp_PostFile_SendsReviewTextAndPictureParts()
+        {
+            var files = new Dictionary<string, NorleDex.Common.Models.PostFile>
+            {
+                { "pic0", new NorleDex.Common.Models.PostFile { FileBytes = new byte[] { 1, 2, 3 }, ContentType = "image/jpeg", FileName = ".png" } }
+            };
+            var exchange = await Exchange(url => HttpHelp.PostFile(url, files, new Dictionary<string, string> { { "app_id", "42" }, { "note", "" } }), 200, null);
+
+            Assert.Equal("{\"code\":1}", exchange.reply);
+            Assert.Contains("name=\"app_id\"", exchange.body);
+            Assert.DoesNotContain("\"note\"", exchange.body);
+            Assert.Contains("name=pic0; filename=pic0.png", exchange.body);
+            Assert.Contains("Content-Type: image/jpeg", exchange.body);
+        }
+
+        [Fact]
         public void UserDataCacheHelper_RoundTripsTheSavedUser()
         {
             UserDataCacheHelper.LocalUserInfoFile = Path.Combine(Directory.CreateTempSubdirectory("norledex").FullName, "UserData.dat");
