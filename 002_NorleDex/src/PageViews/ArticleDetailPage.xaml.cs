@@ -502,6 +502,7 @@ namespace NorleDex.PageViews
             TxtAppName.Text = article.appinfo.title;
             TxtAppDesc.Text = article.note;
             articletitle.Text = article.title;
+            DiscussCount.Text = article.reply_count;
 
             #endregion
 

@@ -61,7 +61,7 @@ namespace NorleDex.PageViews
                             if (Models.PublicStatic.PadModeMainPage.FrameForPage.NavigationService.CanGoBack)
                                 Models.PublicStatic.PadModeMainPage.FrameForPage.NavigationService.GoBack();
                             else
-                                Models.PublicStatic.PadModeMainPage.FrameForPage.NavigationService.Navigate(typeof(AppMainPage));
+                                Models.PublicStatic.PadModeMainPage.FrameForPage.NavigationService.Navigate(new AppMainPage());
                         }
                         else
                         {
@@ -77,7 +77,7 @@ namespace NorleDex.PageViews
                 if (Models.PublicStatic.PadModeMainPage.FrameForPage.NavigationService.CanGoBack)
                     Models.PublicStatic.PadModeMainPage.FrameForPage.NavigationService.GoBack();
                 else
-                    Models.PublicStatic.PadModeMainPage.FrameForPage.NavigationService.Navigate(typeof(AppMainPage));
+                    Models.PublicStatic.PadModeMainPage.FrameForPage.NavigationService.Navigate(new AppMainPage());
             }
         }
 
