@@ -50,19 +50,6 @@ namespace NorleDex.Pad_Pages.UserCenter
         {
             this.InitializeComponent();
             this.Loaded += UserCollectionPage_Loaded;
-            // The scroll-bar handlers are attached only if the helper finds a scroll bar while the
-            // page is being constructed. If it returns null here, scrolling never triggers
-            // load-more for that list.
-            var scrollBarForCollect = VisualHelp.GetHorizontalScrollBar(this.ListViewForCollect);
-            if (scrollBarForCollect != null)
-            {
-                scrollBarForCollect.ValueChanged += scrollBarForCollect_ValueChanged;
-            }
-            var scrollBar2 = VisualHelp.GetVerticalScrollBar(this.ListViewForBbsList);
-            if (scrollBar2 != null)
-            {
-                scrollBar2.ValueChanged += this.scrollBar2_ValueChanged;
-            }
             // The post list is sized once from the main window at construction. Later window
             // resizes do not change it; e.g. a 1366×768 window gives 1218×390.
             ListViewForBbsList.Height = PublicStatic.MainWindow.Height - 378;
@@ -71,12 +58,23 @@ namespace NorleDex.Pad_Pages.UserCenter
 
         /// <summary>
         /// Loaded can fire again when the page is navigated back to, so the first load runs only
-        /// while the article list is still empty.
+        /// while the article list is still empty. The scroll bars exist only once the templates
+        /// are applied, so the load-more handlers are attached here, on the first load.
         /// </summary>
         private async void UserCollectionPage_Loaded(object sender, RoutedEventArgs e)
         {
             if (ListForCollection.Count <= 0)
             {
+                var scrollBarForCollect = VisualHelp.GetHorizontalScrollBar(this.ListViewForCollect);
+                if (scrollBarForCollect != null)
+                {
+                    scrollBarForCollect.ValueChanged += scrollBarForCollect_ValueChanged;
+                }
+                var scrollBar2 = VisualHelp.GetVerticalScrollBar(this.ListViewForBbsList);
+                if (scrollBar2 != null)
+                {
+                    scrollBar2.ValueChanged += this.scrollBar2_ValueChanged;
+                }
                 await GetCollectList(true);
             }
         }

@@ -138,6 +138,7 @@ namespace NorleDex.Pad_Pages.UserCenter
             var image = sender as Image;
             if (image != null)
             {
+                e.Handled = true;
                 var seletedItem = image.Tag as ItemForDownLoad;
                 if (seletedItem != null)
                 {

@@ -29,6 +29,11 @@ namespace NorleDex.PageViews.WanJi
         private string WallPaperChangeTimeNew;
         private WallPaperSettingControlForPage settingControl;
         private ObservableCollection<WallPaperImageItem> imageList = new ObservableCollection<WallPaperImageItem>();
+
+        private void WallPaperImageControl_WallPaperEvent(WallPaperImageControl sender, WallPaperEventArgs e)
+        {
+            wallPaperCommand.Execute(e);
+        }
         public ObservableCollection<WallPaperImageItem> ImageList
         {
             get { return imageList; }
