@@ -92,6 +92,20 @@ namespace NorleDex.Tests
         }
 
         [Fact]
+        public async Task CleanDirectory_DeletesFilesInEveryFolderAndCountsTheirBytes()
+        {
+            string root = Directory.CreateTempSubdirectory("norledex").FullName;
+            string inner = Directory.CreateDirectory(Path.Combine(root, "cache")).FullName;
+            File.WriteAllBytes(Path.Combine(root, "a.tmp"), new byte[10]);
+            File.WriteAllBytes(Path.Combine(inner, "b.tmp"), new byte[5]);
+
+            Assert.Equal(15, await CommonHelper.CleanDirectory(root));
+            Assert.Empty(Directory.GetFiles(root, "*", SearchOption.AllDirectories));
+            Assert.True(Directory.Exists(inner));
+            Assert.Equal(0, await CommonHelper.CleanDirectory(Path.Combine(root, "missing")));
+        }
+
+        [Fact]
         public void UserDataCacheHelper_RoundTripsTheSavedUser()
         {
             UserDataCacheHelper.LocalUserInfoFile = Path.Combine(Directory.CreateTempSubdirectory("norledex").FullName, "UserData.dat");
