@@ -1,12 +1,6 @@
 using System;
-using System.Collections.Generic;
-using System.Threading.Tasks;
 using System.Windows;
 using System.Windows.Controls;
-using NorleDex.Common;
-using NorleDex.Common.Expand;
-using NorleDex.Common.Models;
-using NorleDex.Models;
 using NorleDex.WindowViews.UserCenter;
 
 namespace NorleDex.Controls
@@ -58,14 +52,9 @@ namespace NorleDex.Controls
             BtnForLogin.IsEnabled = false;
             try
             {
-                var jsonData = new Dictionary<string, string>() { { "user_name", TxtUserName.Text }, { "user_password", TxtPassword.Password } };
-                var loginResult = (await HttpHelp.PostParams("http://winapi.example/user/login", jsonData)).Deserialize<HttpResult>();
+                var loginResult = await UserLoginWindow.Login(TxtUserName.Text, TxtPassword.Password);
                 if (loginResult.code == "99")
                 {
-                    PublicStatic.NowCommonInfo.IsLogined = true;
-                    PublicStatic.NowUserInfo = loginResult;
-                    UserData nowUserData = new UserData(TxtUserName.Text, TxtPassword.Password, "login");
-                    await Task.Factory.StartNew(() => { UserDataCacheHelper.SetClientUsers(nowUserData); });
                     LoginClick?.Invoke(this, new LoginControlEventArgs(ClickType.login, true));
                 }
                 else

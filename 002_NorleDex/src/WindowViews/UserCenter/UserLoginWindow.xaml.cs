@@ -40,17 +40,9 @@ namespace NorleDex.WindowViews.UserCenter
             this.BtnForLogin.IsEnabled = false;
             try
             {
-                var jsonData = new Dictionary<string, string>() { { "user_name", TxtUserName.Text }, { "user_password", TxtPassword.Password } };
-                var result =await HttpHelp.PostParams("http://winapi.example/user/login", jsonData);
-                var loginResult = result.Deserialize<HttpResult>();
+                var loginResult = await Login(TxtUserName.Text, TxtPassword.Password);
                 if (loginResult.code == "99")
                 {
-                    Models.PublicStatic.NowCommonInfo.IsLogined = true;
-                    Models.PublicStatic.NowUserInfo = new HttpResult();
-                    Models.PublicStatic.NowUserInfo = loginResult;
-                    UserData nowUserData = new UserData(TxtUserName.Text, TxtPassword.Password, "login");
-                    await  Task.Factory.StartNew(() => { UserDataCacheHelper.SetClientUsers(nowUserData); });
-
                     if (LoginClick!=null)
                     {
                         this.LoginClick.Invoke(this, new Controls.LoginControlForPage.LoginControlEventArgs(Controls.LoginControlForPage.ClickType.login, true));
@@ -68,6 +60,25 @@ namespace NorleDex.WindowViews.UserCenter
                 BtnForLogin.IsEnabled = true;
             }
           
+        }
+
+        /// <summary>
+        /// 登录；成功（code "99"）时记下登录状态与用户信息，并缓存账号。桌面登录窗口与平板登录面板共用
+        /// </summary>
+        public static async Task<HttpResult> Login(string userName, string password)
+        {
+            var jsonData = new Dictionary<string, string>() { { "user_name", userName }, { "user_password", password } };
+            var result =await HttpHelp.PostParams("http://winapi.example/user/login", jsonData);
+            var loginResult = result.Deserialize<HttpResult>();
+            if (loginResult.code == "99")
+            {
+                Models.PublicStatic.NowCommonInfo.IsLogined = true;
+                Models.PublicStatic.NowUserInfo = new HttpResult();
+                Models.PublicStatic.NowUserInfo = loginResult;
+                UserData nowUserData = new UserData(userName, password, "login");
+                await  Task.Factory.StartNew(() => { UserDataCacheHelper.SetClientUsers(nowUserData); });
+            }
+            return loginResult;
         }
 
         public event EventHandler<Controls.LoginControlForPage.LoginControlEventArgs> LoginClick;
