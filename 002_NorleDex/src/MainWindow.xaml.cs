@@ -55,6 +55,13 @@ namespace NorleDex
 
         public MainWindow()
         {
+            //已有实例运行时，通知其显示窗口后退出
+            if (Process.GetProcessesByName(Process.GetCurrentProcess().ProcessName).Length > 1)
+            {
+                TcpSend("open");
+                Environment.Exit(0);
+            }
+
             InitializeComponent();
 
             //创建Tcp监听线程
@@ -146,7 +153,7 @@ namespace NorleDex
 
             }
             SystemEvents.UserPreferenceChanging += SystemEvents_UserPreferenceChanging;
-            
+            WallPaperHelper.StartAutoWallPaperChanging();
 
             DebugHelper.PrintMsgInConsole(Common.WinAPI.GetSystemMetrics(Common.SystemMetric.SM_SYSTEMDOCKED).ToString());
             DebugHelper.PrintMsgInConsole(Common.WinAPI.GetSystemMetrics(Common.SystemMetric.SM_CONVERTABLESLATEMODE).ToString());

@@ -51,6 +51,7 @@ namespace NorleDex
                                 }
                             }));
                             queryF = Encoding.Unicode.GetBytes("OK");
+                            m_Socket.Send(queryF);
 
                         }
                     }

@@ -16,7 +16,7 @@ namespace NorleDex.Pad_Pages
         /// <summary>
         /// 切换栏目后，导航完成时清空回退记录
         /// </summary>
-        private bool clearBackStack;
+        public bool clearBackStack;
 
         /// <summary>
         /// 未登录时点“我的”，登录成功后再进入个人中心

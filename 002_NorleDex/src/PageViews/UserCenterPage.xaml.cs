@@ -129,16 +129,13 @@ namespace NorleDex.PageViews
 			// carries the session.
 			PublicStatic.NowCommonInfo.CookeiCollection = null;
 
-			// Clear the back stack so the user cannot navigate back into signed-in pages after
-			// logout.
-			while (PublicStatic.PadModeMainPage.FrameForPage.NavigationService.CanGoBack)
-			{
-				PublicStatic.PadModeMainPage.FrameForPage.NavigationService.RemoveBackEntry();
-			}
 			PublicStatic.NowCommonInfo.IsLogined = false;
 			PublicStatic.NowUserInfo = null;//把用户信息置空
 
+			// The back stack is cleared once AppMainPage is shown, so the user cannot navigate
+			// back into signed-in pages after logout.
 			AppMainPage page = new AppMainPage();
+			PublicStatic.PadModeMainPage.clearBackStack = true;
 			PublicStatic.PadModeMainPage.FrameForPage.NavigationService.Navigate(page);
 		}
 

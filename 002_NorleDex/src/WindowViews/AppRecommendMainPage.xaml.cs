@@ -526,9 +526,9 @@ namespace NorleDex.WindowViews
         /// </summary>
         private void RunSearch()
         {
-            // Empty text does nothing. Index 0 searches articles and index 1 searches apps,
-            // matching the order of the combo box items; any other index navigates nowhere.
-            if (TextBoxForSearch.Text.IsNotNullOrEmpty())
+            // Empty text or the hint does nothing. Index 0 searches articles and index 1 searches
+            // apps, matching the order of the combo box items; any other index navigates nowhere.
+            if (TextBoxForSearch.Text.IsNotNullOrEmpty() && TextBoxForSearch.Text != TextBoxForSearch.Hint)
             {
                 int index = ComboBoxForSearchType.SelectedIndex;
                 switch (index)

@@ -113,15 +113,14 @@ namespace NorleDex.Pad_Pages.WanJi
                         lastends = strList[i].ToString().LastIndexOf(".exe");
 
                         // When ".exe" occurs more than once, for example a launcher that takes
-                        // another exe as an argument, savepath is cut by a length derived from the
-                        // first ".exe" position minus 6. This length assumes a fixed prefix before
-                        // the "+" and does not trim quotes.
+                        // another exe as an argument, savepath is cut at the end of the first
+                        // ".exe". Quotes are not trimmed.
                         if (ends!= lastends)
                         {
                             listData.Add(new Models.Speed
                             {
                                 title = strList[i].Substring(0, strList[i].IndexOf("+")),
-                                savepath = strList[i].Substring(strList[i].IndexOf("+")+1, ends - 6),
+                                savepath = strList[i].Substring(strList[i].IndexOf("+") + 1, ends + 3 - strList[i].IndexOf("+")),
                                 icon = GetIcon(strList[i].Substring(strList[i].IndexOf("+")+1)),
                                 type = "User",
                                 state = true
@@ -166,8 +165,8 @@ namespace NorleDex.Pad_Pages.WanJi
                             listData.Add(new Models.Speed
                             {
                                 title = listMahineString[j].Substring(0, listMahineString[j].IndexOf("+")),
-                                savepath = listMahineString[j].Substring(listMahineString[j].IndexOf("+") + 1, endsM - 6),
-                                icon = GetIcon(listMahineString[j].Substring(listMahineString[j].IndexOf("+") + 1,endsM-6)),
+                                savepath = listMahineString[j].Substring(listMahineString[j].IndexOf("+") + 1, endsM + 3 - listMahineString[j].IndexOf("+")),
+                                icon = GetIcon(listMahineString[j].Substring(listMahineString[j].IndexOf("+") + 1, endsM + 3 - listMahineString[j].IndexOf("+"))),
                                 type = "Machine",
                                 state = true
                             });
@@ -208,7 +207,7 @@ namespace NorleDex.Pad_Pages.WanJi
                                 listData.Add(new Models.Speed
                                 {
                                     title = _listString[i].Substring(0, _listString[i].IndexOf("+")),
-                                    savepath = _listString[i].Substring(_listString[i].IndexOf("+") + 1, _ends - 6),
+                                    savepath = _listString[i].Substring(_listString[i].IndexOf("+") + 1, _ends + 3 - _listString[i].IndexOf("+")),
                                     icon = GetIcon(_listString[i].Substring(_listString[i].IndexOf("+") + 1)),
                                     type = "User",
                                     state = false
@@ -246,8 +245,8 @@ namespace NorleDex.Pad_Pages.WanJi
                                 listData.Add(new Models.Speed
                                 {
                                     title = _listMahineString[j].Substring(0, _listMahineString[j].IndexOf("+")),
-                                    savepath = _listMahineString[j].Substring(_listMahineString[j].IndexOf("+") + 1, _endsM - 6),
-                                    icon = GetIcon(_listMahineString[j].Substring(_listMahineString[j].IndexOf("+") + 1, _endsM - 6)),
+                                    savepath = _listMahineString[j].Substring(_listMahineString[j].IndexOf("+") + 1, _endsM + 3 - _listMahineString[j].IndexOf("+")),
+                                    icon = GetIcon(_listMahineString[j].Substring(_listMahineString[j].IndexOf("+") + 1, _endsM + 3 - _listMahineString[j].IndexOf("+"))),
                                     type = "Machine",
                                     state = false
                                 });
