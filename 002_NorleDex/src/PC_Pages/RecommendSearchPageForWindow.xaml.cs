@@ -60,20 +60,27 @@ namespace NorleDex.PC_Pages
         {
             await GetHotKeyData();
             ListForDownloadApp.CollectionChanged += ListForDownloadApp_CollectionChanged;
-            VisualHelp.GetVerticalScrollBar(ListViewForApp).ValueChanged += scrollBar_ValueChanged;
             Models.PublicStatic.MainPageForWindow.MoveToTop += MainPageForWindow_MoveToTop;
         }
 
         /// <summary>
         /// Only switches to results once items exist; clearing the list never brings back the
-        /// hot-search panel.
+        /// hot-search panel. The list's scroll bar exists only once the grid has been laid out, so
+        /// it is hooked after the first layout that shows the grid.
         /// </summary>
         private void ListForDownloadApp_CollectionChanged(object sender, System.Collections.Specialized.NotifyCollectionChangedEventArgs e)
         {
             if (ListForDownloadApp.Count > 0)
             {
                 this.StackPanelHotSearch.Visibility = Visibility.Collapsed;
-                this.GridSearchResult.Visibility = Visibility.Visible;
+                if (this.GridSearchResult.Visibility != Visibility.Visible)
+                {
+                    this.GridSearchResult.Visibility = Visibility.Visible;
+                    Dispatcher.BeginInvoke(new System.Action(() =>
+                    {
+                        VisualHelp.GetVerticalScrollBar(ListViewForApp).ValueChanged += scrollBar_ValueChanged;
+                    }), System.Windows.Threading.DispatcherPriority.Loaded);
+                }
             }
         }
 

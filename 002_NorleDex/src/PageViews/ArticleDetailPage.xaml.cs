@@ -559,12 +559,13 @@ namespace NorleDex.PageViews
                     {
                         // This is the number of estimated lines that still fit. With 350 pixels
                         // left, it is 350 / 20 + 1 = 18.5. Flooring that gives 18 lines, so the
-                        // cut below takes the first 18 * 20 = 360 characters.
+                        // cut below takes the first 18 * 20 = 360 characters, or the whole text
+                        // when it is shorter.
                         var thisLineCountMax = leftHeight / SetLineHeight + 1;
 
                         if (thisLineCount > thisLineCountMax)
                         {
-                            var line = (int)Math.Round(Math.Floor(thisLineCountMax) * 20, 0);
+                            var line = (int)Math.Min(Math.Round(Math.Floor(thisLineCountMax) * 20, 0), TextStrLeft.Length);
 
                             if (TextStrLeft.Length == 0)
                             {
@@ -1006,6 +1007,8 @@ namespace NorleDex.PageViews
 
                     Content.Children.Add(_stackPanel);
                     coloumisFull = false;
+                    Coloum++;
+                    currentColum++;
                     currentHeight = 0;
                     leftHeight = AllHeight - currentHeight;
 

@@ -48,6 +48,8 @@ namespace NorleDex.PageViews
         {
             InitializeComponent();
             this.Loaded += RecommendAppPage_Loaded;
+            //新的点评从空的图片列表开始
+            PublicStatic.FullNameList.Clear();
         }
 
         private void RecommendAppPage_Loaded(object sender, RoutedEventArgs e)

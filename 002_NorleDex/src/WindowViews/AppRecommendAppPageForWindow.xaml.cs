@@ -48,6 +48,8 @@ namespace NorleDex.WindowViews
         {
             InitializeComponent();
             this.Loaded += RecommendAppPageForWindow_Loaded;
+            //新的点评从空的图片列表开始
+            PublicStatic.FullNameList.Clear();
         }
 
         /// <summary>

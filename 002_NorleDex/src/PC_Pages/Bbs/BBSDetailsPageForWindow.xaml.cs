@@ -146,8 +146,10 @@ namespace NorleDex.PC_Pages.Bbs
             await GetDate();
             await GetPraisePeople();
             // The inner ScrollViewer is found by its template name, so this runs only after the
-            // post and likes have loaded. Scrolling before then loads no comments.
+            // post and likes have loaded. A short post fits the view and raises no later scroll
+            // event, so the first page of comments is loaded here.
             VisualHelp.FindVisualChildByName<ScrollViewer>(DocumentReaderForPost, "ScrollViewer").ScrollChanged += scrollviewer_ScrollChanged;
+            await GetDiscuss();
             BbsMainPageForWindow.MoveToTop += BBsMianListFroWindow_MoveToTop;
             BbsMainPageForWindow.PostPopup = () =>
             {

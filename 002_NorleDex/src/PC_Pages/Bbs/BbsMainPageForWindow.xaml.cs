@@ -153,6 +153,8 @@ namespace NorleDex.PC_Pages.Bbs
             area_PostType.Visibility = Visibility.Visible;
             img_BackButton.Visibility = Visibility.Collapsed;
             BorderLine.Visibility = Visibility.Collapsed;
+            //详情页固定了高度，返回时恢复自动高度
+            TagPopup.Height = double.NaN;
         }
 
         private void BtnPost_Click(object sender, RoutedEventArgs e)

@@ -131,6 +131,9 @@ namespace NorleDex.PC_Pages.UserCenter
                   this.DocumentReaderForPost, "ScrollViewer").ScrollChanged
                   +=
                new ScrollChangedEventHandler(scrollviewer_ScrollChanged);
+            // A short post fits the view and raises no later scroll event, so the first page of
+            // replies is loaded here.
+            await GetDiscuss();
             // Subscribing to the main page's MoveToTop event lets the list page's scroll-to-top
             // command scroll this page too.
             BbsMainPageForWindow.MoveToTop +=

@@ -403,10 +403,8 @@ namespace NorleDex.Pad_Pages.Bbs
                         {
                             // This is the number of characters that fit, taken as whole free lines
                             // times 20 characters per line. For example, 11.7 lines become 11 * 20
-                            // = 220 characters. Substring throws if num is larger than the string.
-                            // The outer try in GetData catches that, and layout then stops for the
-                            // rest of the content.
-                            int num = (int)Math.Round(( Math.Floor((str)) * 20 )) ;
+                            // = 220 characters, or the whole text when it is shorter.
+                            int num = (int)Math.Min(Math.Round(( Math.Floor((str)) * 20 )), TextStrLeft.Length) ;
                             if (TextStrLeft.Length == 0)
                             {
                                 TextStrCut = TextForHmlt.Text.Substring(0, num);

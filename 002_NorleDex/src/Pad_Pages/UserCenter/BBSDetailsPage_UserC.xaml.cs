@@ -433,11 +433,10 @@ namespace NorleDex.Pad_Pages.UserCenter
                         if (countLine1 > blockMaxLine)
                         {
                             //分离字符串，剩余高度                                                  
-                            var catLineCount = Math.Round(Math.Floor(blockMaxLine) * 20, 0);
+                            var catLineCount = Math.Min(Math.Round(Math.Floor(blockMaxLine) * 20, 0), TextStrLeft.Length);
 
-                            // The cut always uses whole lines at 20 characters each. Substring
-                            // throws if the text is shorter than catLineCount, and the surrounding
-                            // try in GetData then ends the layout.
+                            // The cut uses whole lines at 20 characters each, or the whole text
+                            // when it is shorter.
                             if (TextStrLeft.Length == 0)
                             {
                                 //没多余的（截取）

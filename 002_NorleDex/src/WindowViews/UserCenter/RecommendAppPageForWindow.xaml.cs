@@ -45,6 +45,8 @@ namespace NorleDex.WindowViews.UserCenter
         {
             this.InitializeComponent();
             this.Loaded += RecommendAppPageForWindow_Loaded;
+            //新的点评从空的图片列表开始
+            PublicStatic.FullNameList.Clear();
         }
 
         private void RecommendAppPageForWindow_Loaded(object sender, RoutedEventArgs e)
