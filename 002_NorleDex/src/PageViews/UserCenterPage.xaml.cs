@@ -101,6 +101,7 @@ namespace NorleDex.PageViews
 						FollowCount.Text = obj.data.following.ToString();
 						FansCount.Text = obj.data.fans.ToString();
 						IntegralCount.Text = obj.data.feng.ToString();
+						WindowViews.UserCenter.UserCenterPageForWindow.UserFeng = IntegralCount.Text;
 					}
 
 				}

@@ -90,8 +90,8 @@ namespace NorleDex.PC_Pages.UserCenter
                    BBSDetailsPageForWindow_Loaded);
 
             // After a comment is posted through CommentPopup, the paging state goes back to its
-            // start so the next bottom scroll reloads from page 1. The praise list is refreshed as
-            // well.
+            // start, the shown replies are cleared and page 1 is loaded again. The praise list is
+            // refreshed as well.
             NorleDex.Controls.CommentPopup.GetCommentinfo = async () =>
                {
                    isGetComment = false;
@@ -104,6 +104,8 @@ namespace NorleDex.PC_Pages.UserCenter
                        // is no result list to clear.
                        BBSDetailsCommentDM.data.result.Clear();
                    }
+                   ParagraphForDiscuss.Inlines.Clear();
+                   await GetDiscuss();
                    await GetPraisePeople();
                };
             GetCategory();

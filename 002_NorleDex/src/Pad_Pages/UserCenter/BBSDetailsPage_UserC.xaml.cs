@@ -88,6 +88,19 @@ namespace NorleDex.Pad_Pages.UserCenter
             // The shared article id is set here because the collect and report requests read it
             // from PublicStatic, not from this page.
             PublicStatic.NowArticleDetails.id = id.ToString();
+            // After a reply is posted, comments are loaded again from page 1. isLoad is cleared
+            // first so an unfinished earlier request does not block the reload.
+            CommentPopup.GetCommentinfo = async () =>
+            {
+                this.SViewer.ScrollToLeftEnd();
+                this.isLoad = false;
+                nextPage = 1;
+
+                if (this.ListForDiscuss != null)
+                    this.ListForDiscuss.Clear();
+
+                await GetDiscuss();
+            };
 
             if (SearchOrSettingControlForPage._SearchOrSettingControlForPage != null)
             {

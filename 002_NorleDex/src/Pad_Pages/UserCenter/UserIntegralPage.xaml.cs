@@ -18,7 +18,8 @@ namespace NorleDex.Pad_Pages.UserCenter
 
         void UserIntegralPage_Loaded(object sender, RoutedEventArgs e)
         {
-           
+            // The points are the value the user centre last read from usercenter/detail.
+            Feng.Text = WindowViews.UserCenter.UserCenterPageForWindow.UserFeng;
         }
 
         /// <summary>

@@ -69,7 +69,7 @@ namespace NorleDex.WindowViews.UserCenter
             //滚动加载
             VisualHelp.GetVerticalScrollBar(ListViewForApp).ValueChanged += scrollBar_ValueChanged;
             //通知滚动
-            PublicStatic.MainPageForWindow.MoveToTop += MainPageForWindow_MoveToTop;
+            if (PublicStatic.MainPageForWindow != null) PublicStatic.MainPageForWindow.MoveToTop += MainPageForWindow_MoveToTop;
         }
         //回到顶部
         private void MainPageForWindow_MoveToTop(object sender, EventArgs e)

@@ -187,6 +187,13 @@ namespace NorleDex.WindowViews.UserCenter
                     // The detail page reads the selected id from this shared static, so it must be
                     // set before the page is created.
                     Models.PublicStatic.NowSelectedArticleId = model.id;
+                    // Pad mode, which has no desktop main page, opens the Pad detail page in its
+                    // main frame.
+                    if (PublicStatic.CurrentAppMode == AppMode.Pad)
+                    {
+                        PublicStatic.PadModeMainPage.FrameForPage.NavigationService.Navigate(new PageViews.ArticleDetailPage());
+                        return;
+                    }
                     var detailPage = new ArticleDetailPageForWindow();
                     if (NavigationService != null)
                     {
