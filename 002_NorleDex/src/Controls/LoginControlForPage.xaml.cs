@@ -55,7 +55,10 @@ namespace NorleDex.Controls
                 var loginResult = await UserLoginWindow.Login(TxtUserName.Text, TxtPassword.Password);
                 if (loginResult.code == "99")
                 {
-                    LoginClick?.Invoke(this, new LoginControlEventArgs(ClickType.login, true));
+                    if (LoginClick != null)
+                    {
+                        LoginClick(this, new LoginControlEventArgs(ClickType.login, true));
+                    }
                 }
                 else
                 {
@@ -72,13 +75,22 @@ namespace NorleDex.Controls
         private void BtnForRegister_Click(object sender, RoutedEventArgs e)
         {
             var win = new UserRegisterWindow();
-            win.LoginClick += (s, args) => LoginClick?.Invoke(this, new LoginControlEventArgs(ClickType.register, args.IsSuccess));
+            win.LoginClick += (s, args) =>
+            {
+                if (LoginClick != null)
+                {
+                    LoginClick(this, new LoginControlEventArgs(ClickType.register, args.IsSuccess));
+                }
+            };
             win.ShowDialog();
         }
 
         private void BtnForCancel_Click(object sender, RoutedEventArgs e)
         {
-            LoginClick?.Invoke(this, new LoginControlEventArgs(ClickType.cancel, false));
+            if (LoginClick != null)
+            {
+                LoginClick(this, new LoginControlEventArgs(ClickType.cancel, false));
+            }
         }
     }
 }

@@ -49,7 +49,10 @@ namespace NorleDex.Controls
         {
             var menuType = (MenuType)Enum.Parse(typeof(MenuType), (sender as Button).Name);
             SetMenuType(menuType);
-            NavigationClick?.Invoke(this, new NavEventArgs(menuType));
+            if (NavigationClick != null)
+            {
+                NavigationClick(this, new NavEventArgs(menuType));
+            }
         }
     }
 }

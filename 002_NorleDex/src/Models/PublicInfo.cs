@@ -27,7 +27,11 @@ namespace NorleDex.Models
                 {
                     foreach (ManagementObject item in searcher.Get())
                     {
-                        return item[property]?.ToString() ?? "";
+                        if (item[property] != null)
+                        {
+                            return item[property].ToString();
+                        }
+                        return "";
                     }
                 }
             }

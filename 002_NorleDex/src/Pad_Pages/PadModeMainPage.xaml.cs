@@ -33,7 +33,11 @@ namespace NorleDex.Pad_Pages
         private void PadModeMainPage_Loaded(object sender, RoutedEventArgs e)
         {
             Loaded -= PadModeMainPage_Loaded;
-            string key = PublicStatic.CurrentPageKey ?? "";
+            string key = "";
+            if (PublicStatic.CurrentPageKey != null)
+            {
+                key = PublicStatic.CurrentPageKey;
+            }
             if (key.StartsWith("WanJi"))
             {
                 OpenSection(MenuType.BtnForWanji);

@@ -77,9 +77,12 @@ namespace NorleDex.PC_Pages.Bbs
                         nextPage = list.page.current + 1;
                         totalPages = list.page.totalPages;
                     }
-                    foreach (var item in list.items ?? new ObservableCollection<ItemForBbsList>())
+                    if (list.items != null)
                     {
-                        listForBbsList.Add(item);
+                        foreach (var item in list.items)
+                        {
+                            listForBbsList.Add(item);
+                        }
                     }
                 }
             }

@@ -51,9 +51,12 @@ namespace NorleDex.PC_Pages.UserCenter
                         nextPage = posts.page.current + 1;
                         totalPages = posts.page.totalPages;
                     }
-                    foreach (var item in posts.items ?? new System.Collections.Generic.List<ItemForUserPost>())
+                    if (posts.items != null)
                     {
-                        listForUserPost.Add(item);
+                        foreach (var item in posts.items)
+                        {
+                            listForUserPost.Add(item);
+                        }
                     }
                 }
             }

@@ -18,7 +18,10 @@ namespace NorleDex.Pad_Pages.WanJi
         public CompassPage()
         {
             InitializeComponent();
-            NorleDex.Models.PublicStatic.PadModeMainPage?.SetNavControlMenuType(Controls.NavControlForPage.MenuType.BtnForWanji);
+            if (NorleDex.Models.PublicStatic.PadModeMainPage != null)
+            {
+                NorleDex.Models.PublicStatic.PadModeMainPage.SetNavControlMenuType(Controls.NavControlForPage.MenuType.BtnForWanji);
+            }
             NorleDex.Models.PublicStatic.CurrentPageKey = "WanJiCompass";
             this.compassManager = Compass.GetDefault();
             if (compassManager != null)

@@ -57,7 +57,10 @@ namespace NorleDex.Pad_Pages.WanJi
         public SystemSpeedUpPage()
         {
             InitializeComponent();
-            NorleDex.Models.PublicStatic.PadModeMainPage?.SetNavControlMenuType(Controls.NavControlForPage.MenuType.BtnForWanji);
+            if (NorleDex.Models.PublicStatic.PadModeMainPage != null)
+            {
+                NorleDex.Models.PublicStatic.PadModeMainPage.SetNavControlMenuType(Controls.NavControlForPage.MenuType.BtnForWanji);
+            }
             NorleDex.Models.PublicStatic.CurrentPageKey = "WanJiSystemSpeedup";
             Loaded += SystemSpeedUpPage_Loaded;
             listSpeed.Height = NorleDex.Models.PublicStatic.MainWindow.Height - 300;

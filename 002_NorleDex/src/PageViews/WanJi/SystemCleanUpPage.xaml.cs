@@ -15,7 +15,10 @@ namespace NorleDex.PageViews.WanJi
         public SystemCleanUpPage()
         {
             InitializeComponent();
-            PublicStatic.PadModeMainPage?.SetNavControlMenuType(Controls.NavControlForPage.MenuType.BtnForWanji);
+            if (PublicStatic.PadModeMainPage != null)
+            {
+                PublicStatic.PadModeMainPage.SetNavControlMenuType(Controls.NavControlForPage.MenuType.BtnForWanji);
+            }
             PublicStatic.CurrentPageKey = "WanJiSystemClean";
         }
 
