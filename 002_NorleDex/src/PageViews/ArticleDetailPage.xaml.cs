@@ -559,14 +559,13 @@ namespace NorleDex.PageViews
                     {
                         // This is the number of estimated lines that still fit. With 350 pixels
                         // left, it is 350 / 20 + 1 = 18.5. Flooring that gives 18 lines, so the
-                        // cut below takes the first 18 * 20 = 360 characters, or the whole text
-                        // when it is shorter.
+                        // cut below takes the first 18 * 20 = 360 characters. When those reach
+                        // the whole remainder, it is placed whole as in the branch below.
                         var thisLineCountMax = leftHeight / SetLineHeight + 1;
+                        var line = (int)Math.Round(Math.Floor(thisLineCountMax) * 20, 0);
 
-                        if (thisLineCount > thisLineCountMax)
+                        if (thisLineCount > thisLineCountMax && line < TextStrLeft.Length)
                         {
-                            var line = (int)Math.Min(Math.Round(Math.Floor(thisLineCountMax) * 20, 0), TextStrLeft.Length);
-
                             if (TextStrLeft.Length == 0)
                             {
                                 TextStrCut = _tbforini.Text.Substring(0, line);
@@ -722,14 +721,24 @@ namespace NorleDex.PageViews
                 }
                 else if (article.content[itemIndex].type == "em")
                 {
-                    // This emoticon image is built but never added to any panel, so "em" items
-                    // take no space in the columns.
                     var _img = new Image();
                     _img.Height = 25;
                     _img.Width = 25;
                     _img.Stretch = Stretch.Uniform;
                     _img.Source = new BitmapImage(new Uri("/Assets/Em/" + article.content[itemIndex].str + ".png",
                         UriKind.RelativeOrAbsolute));
+
+                    // The emoticon goes into the panel that the current column's text goes into.
+                    if (Coloum == 0)
+                    {
+                        Header.Children.Add(_img);
+                    }
+                    else
+                    {
+                        (Content.Children[currentColum] as StackPanel).Children.Add(_img);
+                    }
+                    currentHeight += _img.Height;
+                    leftHeight = AllHeight - currentHeight;
                 }
                 else if (article.content[itemIndex].type == "image")
                 {
@@ -793,7 +802,7 @@ namespace NorleDex.PageViews
                             leftHeight = AllHeight - currentHeight;
                         }
 
-                        if (Coloum > 0 && _imgContent.Height < leftHeight)
+                        if (Coloum > 0 && (_imgContent.Height < leftHeight || currentHeight == 0))
                         {
                             currentHeight += _imgContent.Height;
                             leftHeight = AllHeight - currentHeight;
@@ -801,9 +810,9 @@ namespace NorleDex.PageViews
                         }
                         else
                         {
-                            // If the image does not fit the fresh column, the column is advanced
-                            // and the image is retried. An image taller than AllHeight never fits
-                            // any column.
+                            // If the image does not fit the current column, the column is advanced
+                            // and the image is retried. An image taller than AllHeight goes into
+                            // the fresh, empty column above.
                             Coloum++;
                             currentColum++;
                             coloumisFull = true;

@@ -555,13 +555,23 @@ namespace NorleDex.Pad_Pages.Bbs
                 //Emoji
                 else if (article.content[i].type == "em")
                 {
-                    // Emoji images are built here but are never added to a panel, so they take no
-                    // column height.
                     Image Em = new Image();
                     Em.Height = 25;
                     Em.Width = 25;
                     Em.Stretch = Stretch.Uniform;
                     Em.Source = new System.Windows.Media.Imaging.BitmapImage(new Uri(@"pack://application:,,,/Assets/Em/" + article.content[i].str + ".png", UriKind.RelativeOrAbsolute));
+
+                    // The emoji goes into the panel that the current column's text goes into.
+                    if (Coloum == 0)
+                    {
+                        Header.Children.Add(Em);
+                    }
+                    else
+                    {
+                        (Content.Children[currentColum] as StackPanel).Children.Add(Em);
+                    }
+                    currentHeight = currentHeight + Em.Height;
+                    leftHeight = AllHeight - currentHeight;
                 }
                 // image
                 else if (article.content[i].type == "image")
@@ -597,7 +607,7 @@ namespace NorleDex.Pad_Pages.Bbs
                     Img.Source = article.content[i].img.ToUri().ToBitmapImage();
 
                     // Images are never split. One that does not fit moves to a new column and is
-                    // retried through i--.
+                    // retried through i--. One taller than a whole column goes into the empty one.
                     if (Coloum == 0 && Img.Height < leftHeight)
                     {
 
@@ -630,7 +640,7 @@ namespace NorleDex.Pad_Pages.Bbs
                             leftHeight = AllHeight - currentHeight;
                         }
 
-                        if (Coloum > 0 && Img.Height < leftHeight)
+                        if (Coloum > 0 && (Img.Height < leftHeight || currentHeight == 0))
                         {
                             currentHeight = currentHeight + Img.Height;
                             leftHeight = AllHeight - currentHeight;

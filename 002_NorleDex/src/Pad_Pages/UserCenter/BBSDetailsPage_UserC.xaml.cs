@@ -600,12 +600,23 @@ namespace NorleDex.Pad_Pages.UserCenter
                 }
                 if (article.content[i].type == "em")
                 {
-                    // This emoticon image is built but never added to any panel.
                     var Emo = new Image();
                     Emo.Height = 25;
                     Emo.Width = 25;
                     Emo.Stretch = Stretch.Uniform;
                     Emo.Source = new BitmapImage(new Uri("pack://application:,,,/Assets/Em/" + article.content[i].str + ".png", UriKind.RelativeOrAbsolute));
+
+                    // The emoticon goes into the panel that the current column's text goes into.
+                    if (Coloum == 0)
+                    {
+                        Header.Children.Add(Emo);
+                    }
+                    else
+                    {
+                        (Content.Children[currentColum] as StackPanel).Children.Add(Emo);
+                    }
+                    currentHeight = currentHeight + Emo.Height;
+                    leftHeight = AllHeight - currentHeight;
                 }
                 if (article.content[i].type == "image")
                 {
@@ -638,7 +649,8 @@ namespace NorleDex.Pad_Pages.UserCenter
                     img.Stretch = Stretch.Uniform;
                     img.Source = ExpandForImageUri.ToBitmapImage(ExpandForConvert.ToUri(article.content[i].img));
                     // Images are never split. One that does not fit moves to a new column, and the
-                    // same index is retried through i--.
+                    // same index is retried through i--. One taller than a whole column goes into
+                    // the empty one.
                     if (Coloum == 0 && img.Height < leftHeight)
                     {
                         Header.Children.Add(img);
@@ -666,7 +678,7 @@ namespace NorleDex.Pad_Pages.UserCenter
                             leftHeight = AllHeight - currentHeight;
                         }
 
-                        if (Coloum > 0 && img.Height < leftHeight)
+                        if (Coloum > 0 && (img.Height < leftHeight || currentHeight == 0))
                         {
                             currentHeight = currentHeight + img.Height;
                             leftHeight = AllHeight - currentHeight;
@@ -815,6 +827,8 @@ namespace NorleDex.Pad_Pages.UserCenter
                     a.VerticalAlignment = VerticalAlignment.Top;
                     Content.Children.Add(s);
                     coloumisFull = false;
+                    Coloum++;
+                    currentColum++;
                     currentHeight = 0;
                     leftHeight = AllHeight - currentHeight;
                     // Calls itself again after adding a column so the liker block lands in the new
