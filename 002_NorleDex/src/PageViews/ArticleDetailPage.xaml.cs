@@ -560,9 +560,11 @@ namespace NorleDex.PageViews
                         // This is the number of estimated lines that still fit. With 350 pixels
                         // left, it is 350 / 20 + 1 = 18.5. Flooring that gives 18 lines, so the
                         // cut below takes the first 18 * 20 = 360 characters. When those reach
-                        // the whole remainder, it is placed whole as in the branch below.
+                        // the whole remainder, it is placed whole as in the branch below. When
+                        // not one whole line is left, 0 lines fit and the text moves on to a new
+                        // column.
                         var thisLineCountMax = leftHeight / SetLineHeight + 1;
-                        var line = (int)Math.Round(Math.Floor(thisLineCountMax) * 20, 0);
+                        var line = (int)Math.Round(Math.Max(0, Math.Floor(thisLineCountMax)) * 20, 0);
 
                         if (thisLineCount > thisLineCountMax && line < TextStrLeft.Length)
                         {

@@ -399,12 +399,13 @@ namespace NorleDex.Pad_Pages.Bbs
                         {
                             str = str - 4;
                         }
-                        if (HmltLine > (str))
+                        // This is the number of characters that fit, taken as whole free lines
+                        // times 20 characters per line, and 0 when not one whole line is left.
+                        // For example, 11.7 lines become 11 * 20 = 220 characters. The text is
+                        // cut only when it is longer; otherwise it is placed whole below.
+                        int num = (int)Math.Round(Math.Max(0, Math.Floor(str)) * 20);
+                        if (HmltLine > (str) && num < TextStrLeft.Length)
                         {
-                            // This is the number of characters that fit, taken as whole free lines
-                            // times 20 characters per line. For example, 11.7 lines become 11 * 20
-                            // = 220 characters, or the whole text when it is shorter.
-                            int num = (int)Math.Min(Math.Round(( Math.Floor((str)) * 20 )), TextStrLeft.Length) ;
                             if (TextStrLeft.Length == 0)
                             {
                                 TextStrCut = TextForHmlt.Text.Substring(0, num);

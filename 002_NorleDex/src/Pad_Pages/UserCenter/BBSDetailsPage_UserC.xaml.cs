@@ -443,13 +443,13 @@ namespace NorleDex.Pad_Pages.UserCenter
                         {
                             blockMaxLine = blockMaxLine - 4;
                         }
-                        if (countLine1 > blockMaxLine)
+                        // The cut uses whole lines at 20 characters each, and 0 when not one
+                        // whole line is left. It is made only when it is shorter than the text;
+                        // otherwise the tail is placed whole below.
+                        var catLineCount = Math.Round(Math.Max(0, Math.Floor(blockMaxLine)) * 20, 0);
+                        if (countLine1 > blockMaxLine && catLineCount < TextStrLeft.Length)
                         {
                             //分离字符串，剩余高度                                                  
-                            var catLineCount = Math.Min(Math.Round(Math.Floor(blockMaxLine) * 20, 0), TextStrLeft.Length);
-
-                            // The cut uses whole lines at 20 characters each, or the whole text
-                            // when it is shorter.
                             if (TextStrLeft.Length == 0)
                             {
                                 //没多余的（截取）
