@@ -92,7 +92,15 @@ namespace NorleDex
             tcpSock = new Socket(AddressFamily.InterNetwork,
                                     SocketType.Stream, ProtocolType.Tcp);
 
-            tcpSock.Bind(ipLocal);
+            try
+            {
+                tcpSock.Bind(ipLocal);
+            }
+            catch (SocketException)
+            {
+                //端口已被其他程序占用时不监听
+                return;
+            }
             tcpSock.Listen(20);
             while (!bExit)
             {

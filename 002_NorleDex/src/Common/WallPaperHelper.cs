@@ -99,15 +99,16 @@ namespace NorleDex.Common
             {
                 try
                 {
-                    string[] ss = Directory.GetFiles(PublicStatic.WallPaperPath);
+                    // Only .jpg and .png files take part, so a folder without them ends the chain
+                    // like an empty one.
+                    string[] ss = Array.FindAll(Directory.GetFiles(PublicStatic.WallPaperPath), f => f.ToUpper().EndsWith(".JPG") || f.ToUpper().EndsWith(".PNG"));
 
                     if (ss.Length > 0)
                     {
                         if (ChangedWallPaperMode == "1")
                         {
-                            // The seed comes from ExpendForTime.GetTimeStampInt, and picks repeat
-                            // until a file ends in .jpg or .png in any case; .jpeg does not match
-                            // because only the last four characters are compared.
+                            // The seed comes from ExpendForTime.GetTimeStampInt; .jpeg does not
+                            // match because only the last four characters are compared.
                             Random rd = new Random(ExpendForTime.GetTimeStampInt());
                             int index;
                             string ext = "";
@@ -126,10 +127,10 @@ namespace NorleDex.Common
                         else
                         {
                             // The index persists across ticks, and this wraps it after the last
-                            // file. Example with a.txt, b.jpg, c.png: from 0 the scan skips a.txt
-                            // and sets b.jpg, leaving 2; the next tick sets c.png, leaving 3; the
-                            // one after wraps to 0 and sets b.jpg again.
-                            if (currWallPaperIndex == ss.Length)
+                            // picture, or when pictures were deleted since. Example with a.txt,
+                            // b.jpg, c.png: the first tick sets b.jpg, leaving 1; the next sets
+                            // c.png, leaving 2; the one after wraps to 0 and sets b.jpg again.
+                            if (currWallPaperIndex >= ss.Length)
                             {
                                 currWallPaperIndex = 0;
                             }
@@ -156,15 +157,24 @@ namespace NorleDex.Common
                             }
                             currWallPaperIndex++;
                         }
-                        // Re-arming happens only after a picture was set inside the try; an empty
-                        // folder, an exception or IsRunning being false ends the chain until
-                        // CheckWallPaperState runs again.
+                        // Re-arming happens only after a picture was set inside the try; a folder
+                        // without pictures, an exception or IsRunning being false ends the chain
+                        // and clears IsRunning, so the next start runs CheckWallPaperState again.
                         RunWallPaperAutoChange();
+                    }
+                    else
+                    {
+                        IsRunning = false;
                     }
                 }
                 catch
                 {
+                    IsRunning = false;
                 }
+            }
+            else
+            {
+                IsRunning = false;
             }
         }
 

@@ -9,8 +9,8 @@ using System.Windows.Media.Imaging;
 namespace NorleDex.Controls {
     public partial class AddImageControl : UserControl {
         /// <summary>
-        /// Static, so every AddImageControl instance shares one value; the last image set on any
-        /// tile is what a delete click on any tile reports.
+        /// Static, so every AddImageControl instance shares one value: the last image set on any
+        /// tile. A delete click reports the tile's own image instead.
         /// </summary>
         public static BitmapImage file;
 
@@ -97,11 +97,11 @@ namespace NorleDex.Controls {
         public event EventHandler<AddImageControl.AddImageControlEventArgs> ImageClick;
 
         /// <summary>
-        /// The delete event carries the static file, which may belong to another instance.
+        /// The delete event carries the image this tile shows.
         /// </summary>
         private void BtnForImageDelete_OnMouseLeftButtonUp(object sender, System.Windows.Input.MouseButtonEventArgs e) {
             if (this.ImageClick != null) {
-                this.ImageClick(this, new AddImageControl.AddImageControlEventArgs(AddImageControl.ClickType.delete, AddImageControl.file));
+                this.ImageClick(this, new AddImageControl.AddImageControlEventArgs(AddImageControl.ClickType.delete, this.ImageForImage.Source as BitmapImage));
             }
         }
 

@@ -90,6 +90,8 @@ namespace NorleDex.Controls
             {
                 ToastHelp.ShowPadToast("网络异常", 2);
             }    
+            //未关闭时恢复发布按钮，以便重试
+            this.BtnForPublish.IsEnabled = true;
         }
 
         /// <summary>
@@ -97,8 +99,11 @@ namespace NorleDex.Controls
         /// </summary>
         private void CommentContent_OnGotFocus(object sender, RoutedEventArgs e)
         {
-            //清除文本
-            CommentContent.Text = "";
+            //清除提示文本
+            if (CommentContent.Text == "请输入您的意见")
+            {
+                CommentContent.Text = "";
+            }
         }
 
         /// <summary>

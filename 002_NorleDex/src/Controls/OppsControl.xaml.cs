@@ -55,8 +55,8 @@ namespace NorleDex.Controls
             if (control != null)
             {
                 // Writing the new value back to the same property doesn't change it, so the
-                // callback is not re-entered.
-                control.ButtonVisibility = (Visibility)e.NewValue;
+                // callback is not re-entered; SetCurrentValue keeps a binding on the property.
+                control.SetCurrentValue(ButtonVisibilityProperty, (Visibility)e.NewValue);
                 control.BtnRefresh.Visibility = control.ButtonVisibility;
             }
         }
@@ -66,7 +66,7 @@ namespace NorleDex.Controls
             OppsControl control = (OppsControl)obj;
             if (control != null)
             {
-                control.TxtTip = (string)e.NewValue;
+                control.SetCurrentValue(TxtTipProperty, (string)e.NewValue);
                 control.TextBlockTip.Text = control.TxtTip;
             }
         }

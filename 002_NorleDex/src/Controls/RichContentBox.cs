@@ -45,13 +45,14 @@ namespace NorleDex.Controls
         }
 
         /// <summary>
-        /// Appends one child per recognised item. An exception outside the emoticon block stops the
-        /// rest of the list, and children already added stay.
+        /// Replaces the children with one child per recognised item. An exception outside the
+        /// emoticon block stops the rest of the list, and children already added stay.
         /// </summary>
         private void SetRichContent(List<DiscussItemDetail> list)
         {
             try
             {
+                Children.Clear();
                 // A null list adds nothing.
                 if (list == null) return;
                 for (int i = 0; i < list.Count; i++)

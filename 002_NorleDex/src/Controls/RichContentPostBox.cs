@@ -47,7 +47,7 @@ namespace NorleDex.Controls
         }
 
         /// <summary>
-        /// Appends one child per recognised item and ignores unknown types. Only emoticon failures
+        /// Replaces the children with one child per recognised item and ignores unknown types. Only emoticon failures
         /// are skipped one at a time. Any other exception ends the rest of the list, and children
         /// already added stay.
         /// </summary>
@@ -55,6 +55,7 @@ namespace NorleDex.Controls
         {
             try
             {
+                Children.Clear();
                 // A null list adds nothing.
                 if (list == null) return;
                 for (int i = 0; i < list.Count; i++)

@@ -1,8 +1,8 @@
 /*
  * Displays one wallpaper thumbnail tile whose look is driven by three dependency properties: the
  * image, an add-placeholder mode and a selected mark. Each property's change callback updates the
- * named XAML elements, and the CLR property setters repeat the same updates directly without
- * storing into the dependency property. Clicking the delete image or the set-wallpaper button
+ * named XAML elements, and the CLR property setters repeat the same updates directly and store
+ * into the dependency property. Clicking the delete image or the set-wallpaper button
  * raises WallPaperEvent with the matching event type and the tile's Tag, so listeners tell tiles
  * apart by their Tag.
  */
@@ -24,7 +24,7 @@ namespace NorleDex.Controls
 
         /// <summary>
         /// Static, so one field is shared by every tile: it holds the last non-null image set on
-        /// any instance, and the WallPaperImage getter returns it.
+        /// any instance; the WallPaperImage getter returns the tile's own image instead.
         /// </summary>
         public static BitmapSource file;
 
@@ -45,15 +45,16 @@ namespace NorleDex.Controls
         {
             get
             {
-                return file;
+                return (BitmapSource)GetValue(ImageFileProperty);
             }
             set
             {
-                // A null value is ignored, leaving both the shared field and the displayed picture
-                // unchanged.
+                // A null value is ignored, leaving the shared field, the tile's image and the
+                // displayed picture unchanged.
                 BitmapSource per_file = value as BitmapSource;
                 if (per_file != null)
                 {
+                    SetValue(ImageFileProperty, per_file);
                     file = per_file;
                     SetImageFeedResult(per_file);
                 }
@@ -82,12 +83,12 @@ namespace NorleDex.Controls
             get
             {
 
-                // Reads the dependency property value, which the setter below never writes; only
-                // SetValue, styles or bindings change it.
+                // Reads the dependency property value, which the setter below writes as well.
                 return (bool)GetValue(IsAddProperty);
             }
             set
             {
+                SetValue(IsAddProperty, value);
                 // Add mode hides the picture and shows the add border, and disables, rather than
                 // hides, the delete and set controls and the selected mark so they ignore input.
                 if (value)
@@ -142,6 +143,7 @@ namespace NorleDex.Controls
             }
             set
             {
+                SetValue(IsSelectedProperty, value);
                 if (value)
                 {
                     img_IsSelected.Visibility = Visibility.Visible;

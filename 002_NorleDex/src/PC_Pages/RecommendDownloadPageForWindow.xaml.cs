@@ -56,8 +56,9 @@ namespace NorleDex.PC_Pages
         {
             VisualHelp.GetVerticalScrollBar(ListViewForApp).ValueChanged += scrollBar_ValueChanged;
             Models.PublicStatic.MainPageForWindow.MoveToTop += MainPageForWindow_MoveToTop;
-            // The first call refreshes, so a response with items replaces anything already listed.
-            await GetData(true, nextPage);
+            // The first call refreshes from page one, so a response with items replaces anything
+            // already listed.
+            await GetData(true, 1);
         }
 
         private async void scrollBar_ValueChanged(object sender, RoutedPropertyChangedEventArgs<double> e)
@@ -133,7 +134,8 @@ namespace NorleDex.PC_Pages
                 }
 
                 // Reached on every path through the outer try, including an empty response, so the
-                // busy indicator never stays shown.
+                // busy indicator never stays shown and the next load can run.
+                isLoading = false;
                 this.BusyForGet.Visibility = Visibility.Collapsed;
             }
             catch

@@ -39,6 +39,8 @@ namespace NorleDex.PC_Pages
         /// GetSearchApp, which returns at once while a request is pending.
         /// </summary>
         private bool isLoad = false;
+        //结果列表的滚动条是否已挂接
+        private bool isScrollBarHooked = false;
         int nextPage = 1;
         int totalPages = 0;
         /// <summary>
@@ -65,16 +67,17 @@ namespace NorleDex.PC_Pages
 
         /// <summary>
         /// Only switches to results once items exist; clearing the list never brings back the
-        /// hot-search panel. The list's scroll bar exists only once the grid has been laid out, so
-        /// it is hooked after the first layout that shows the grid.
+        /// hot-search panel. The list's scroll bar exists only once the list has been laid out, so
+        /// it is hooked after the first layout that shows items.
         /// </summary>
         private void ListForDownloadApp_CollectionChanged(object sender, System.Collections.Specialized.NotifyCollectionChangedEventArgs e)
         {
             if (ListForDownloadApp.Count > 0)
             {
                 this.StackPanelHotSearch.Visibility = Visibility.Collapsed;
-                if (this.GridSearchResult.Visibility != Visibility.Visible)
+                if (!isScrollBarHooked)
                 {
+                    isScrollBarHooked = true;
                     this.GridSearchResult.Visibility = Visibility.Visible;
                     Dispatcher.BeginInvoke(new System.Action(() =>
                     {
@@ -173,6 +176,11 @@ namespace NorleDex.PC_Pages
                 {
                     ListForDownloadApp.Clear();
                     nextPage = 1;
+                    //移除上次搜索留下的提示
+                    if (GridSearchResult.Children.Contains(oppsControl))
+                    {
+                        GridSearchResult.Children.Remove(oppsControl);
+                    }
                 }
                 // The keyword is inserted without URL encoding, so characters like & or spaces
                 // reach the query string as typed.
@@ -201,8 +209,9 @@ namespace NorleDex.PC_Pages
                         //没有搜索出任何结果
                         if (isRefresh)
                         {
-                            // The list is hidden and the notice added to the same grid;
-                            // BtnRefresh_Click undoes both.
+                            // The list is hidden and the notice added to the same grid, which is
+                            // shown in place of the hot-search panel; BtnRefresh_Click and the next
+                            // search undo both.
                             ListViewForApp.Visibility = Visibility.Collapsed;
                             if (ListForDownloadApp.Count <= 0)
                             {
@@ -211,8 +220,14 @@ namespace NorleDex.PC_Pages
                                     oppsControl = new OppsControl("暂无数据");
                                     oppsControl.OppsButtonEvent += BtnRefresh_Click;
                                 }
-                                // Add is called on every empty refresh; a retry removes the notice
-                                // first, so it is added only once per attempt.
+                                else
+                                {
+                                    oppsControl.SetTip("暂无数据");
+                                }
+                                // Add is called on every empty refresh; each search or retry
+                                // removes the notice first, so it is added only once per attempt.
+                                this.StackPanelHotSearch.Visibility = Visibility.Collapsed;
+                                this.GridSearchResult.Visibility = Visibility.Visible;
                                 GridSearchResult.Children.Add(oppsControl);
                             }
                         }

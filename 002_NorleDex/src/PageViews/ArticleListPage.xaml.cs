@@ -231,8 +231,9 @@ namespace NorleDex.PageViews
                         PublicStatic.PadModeMainPage.BusyForGet.Visibility = Visibility.Collapsed;
                     }
                 }
-                // When the response string is empty, isLoad is not reset on this path, so later
-                // scroll loads are blocked.
+                // An empty response string also ends here, so isLoad is reset for later scroll
+                // loads.
+                isLoad = false;
                 PublicStatic.PadModeMainPage.BusyForGet.Visibility = Visibility.Collapsed;
             }
             catch
@@ -372,6 +373,7 @@ namespace NorleDex.PageViews
                         PublicStatic.PadModeMainPage.BusyForGet.Visibility = Visibility.Collapsed;
                     }
                 }
+                isLoad = false;
                 PublicStatic.PadModeMainPage.BusyForGet.Visibility = Visibility.Collapsed;
             }
             catch

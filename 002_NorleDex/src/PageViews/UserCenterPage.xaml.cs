@@ -61,13 +61,14 @@ namespace NorleDex.PageViews
 			await GetUserInfoCount();
 
 			// currentSelected is static, so the tab highlighted last time is restored when the
-			// page is created again.
+			// page is shown again.
 			SetCurrentSelected(currentSelected);
 
-			// Only navigate to the posts page the first time; a returning instance keeps whatever
-			// page the frame already shows.
+			// Only navigate to the posts page the first time, and highlight its tab; a returning
+			// instance keeps whatever page the frame already shows.
 			if (UCPadFrame.NavigationService.Content == null)
 			{
+				SetCurrentSelected("TxtPost");
 				UCPadFramePage.NavigationService.Navigate(new Uri("/Pad_Pages/UserCenter/PostManagerPage.xaml", UriKind.Relative));
 			}
 		}

@@ -341,11 +341,17 @@ namespace NorleDex.WindowViews
 
         /// <summary>
         /// Removes the currently selected picture from both parallel lists and applies the same
-        /// visibility rules as the selection handler.
+        /// visibility rules as the selection handler; nothing is left to remove once that handler
+        /// has cleared the selection.
         /// </summary>
         private void AddImageControl_MouseLeftButtonUp(object sender, MouseButtonEventArgs e)
         {
             var nowSelectIndex = ListViewForImage.SelectedIndex;
+            //选择处理已删除该图片并清空选择
+            if (nowSelectIndex < 0)
+            {
+                return;
+            }
             PublicStatic.FullNameList.RemoveAt(nowSelectIndex);
             ImageList.RemoveAt(nowSelectIndex);
             if (ImageList.Count <= 0)

@@ -123,6 +123,7 @@ namespace NorleDex.PC_Pages.Bbs
             // from the id field.
             PublicStatic.NowArticleDetails.id = id.ToString();
             this.Loaded += BBSDetailsPageForWindow_Loaded;
+            this.Unloaded += BBSDetailsPageForWindow_Unloaded;
             // Reloads the comments from the first page. The flags and page counter are reset so
             // that GetDiscuss neither skips the call nor appends to stale items.
             CommentPopup.GetCommentinfo = async () =>
@@ -139,6 +140,14 @@ namespace NorleDex.PC_Pages.Bbs
                 await GetDiscuss();
             };
             this.DataContext = this;
+        }
+
+        /// <summary>
+        /// A page that leaves stops following the main page's back-to-top; Loaded follows it again.
+        /// </summary>
+        private void BBSDetailsPageForWindow_Unloaded(object sender, RoutedEventArgs e)
+        {
+            BbsMainPageForWindow.MoveToTop -= BBsMianListFroWindow_MoveToTop;
         }
 
         private async void BBSDetailsPageForWindow_Loaded(object sender, RoutedEventArgs e)
@@ -192,6 +201,7 @@ namespace NorleDex.PC_Pages.Bbs
                     if (BBSDetailsCommentDM.data.result == null)
                     {
                         BusyForGet.Visibility = Visibility.Collapsed;
+                        isLoad = false;
                         return;
                     }
                     foreach (var item in BBSDetailsCommentDM.data.result)
@@ -220,7 +230,9 @@ namespace NorleDex.PC_Pages.Bbs
             }
             catch (Exception)
             {
-                throw;
+                isLoad = false;
+                BusyForGet.Visibility = Visibility.Collapsed;
+                ToastHelp.ShowDesktopToast("网络连接出错，请稍后重试", 2);
             }
         }
 
@@ -478,8 +490,8 @@ namespace NorleDex.PC_Pages.Bbs
             }
             catch (Exception)
             {
-
-                throw;
+                isLoadForDing = false;
+                ToastHelp.ShowDesktopToast("网络连接出错，请稍后重试", 2);
             }
         }
 

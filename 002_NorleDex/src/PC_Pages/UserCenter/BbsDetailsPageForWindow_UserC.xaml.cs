@@ -214,6 +214,7 @@ namespace NorleDex.PC_Pages.UserCenter
                     if (BBSDetailsCommentDM.data.result == null)
                     {
                         BusyForGet.Visibility = System.Windows.Visibility.Collapsed;
+                        isLoad = false;
                         return;
                     }
                     foreach (var item in BBSDetailsCommentDM.data.result)
@@ -242,8 +243,9 @@ namespace NorleDex.PC_Pages.UserCenter
             }
             catch (Exception)
             {
-
-                throw;
+                isLoad = false;
+                BusyForGet.Visibility = System.Windows.Visibility.Collapsed;
+                ToastHelp.ShowDesktopToast("网络连接出错，请稍后重试", 2);
             }
         }
         private void AddDiscuss(DtaComtResult item)

@@ -27,7 +27,7 @@ namespace NorleDex.PC_Pages.UserCenter
             var thisTbtn = sender as System.Windows.Controls.Primitives.ToggleButton;
             // Checked can fire while InitializeComponent is still parsing the XAML, before the
             // area fields are assigned, so the handler returns early then.
-            if (thisTbtn == null || this.area_Jinji == null || this.area_Jinji == null)
+            if (thisTbtn == null || this.area_Feng == null || this.area_Jinji == null)
             {
                 return;
             }

@@ -229,53 +229,60 @@ namespace NorleDex.Pad_Pages.Bbs
 
         private async Task GetPraisePeople()
         {
-            string result = await HttpHelp.GetString(string.Format("http://winapi.forum.example/V2discuss/getPraise?discuss_id={0}", id.ToString()));
-            if (ExpandForCheck.IsNotNullOrEmpty(result))
+            try
             {
-                PrasiePeopleList = ExpandForConvert.Deserialize<BBSDetailsPraisePeopleDM>(result);
-                if (PrasiePeopleList.data != null)
+                string result = await HttpHelp.GetString(string.Format("http://winapi.forum.example/V2discuss/getPraise?discuss_id={0}", id.ToString()));
+                if (ExpandForCheck.IsNotNullOrEmpty(result))
                 {
-                    PraiseList.Clear();
-                    if (PrasiePeopleList.data.user != null)
+                    PrasiePeopleList = ExpandForConvert.Deserialize<BBSDetailsPraisePeopleDM>(result);
+                    if (PrasiePeopleList.data != null)
                     {
-                        // At most 7 liker avatars are shown. When there are more, an eighth entry
-                        // with the "add" image stands for the rest.
-                        if (PrasiePeopleList.data.user.Count > 7)
+                        PraiseList.Clear();
+                        if (PrasiePeopleList.data.user != null)
                         {
-                            for (int i = 0; i < 7; i++)
+                            // At most 7 liker avatars are shown. When there are more, an eighth entry
+                            // with the "add" image stands for the rest.
+                            if (PrasiePeopleList.data.user.Count > 7)
                             {
-                                PraiseList.Add(PrasiePeopleList.data.user[i]);
-                            }
+                                for (int i = 0; i < 7; i++)
+                                {
+                                    PraiseList.Add(PrasiePeopleList.data.user[i]);
+                                }
 
-                            // This placeholder has only face set, so code that reads other
-                            // DetailsUser fields must allow for empty values.
-                            PraiseList.Add(new DetailsUser() { face = "pack://Application:,,,/Assets/ArticleDetail/add.png" });
-                        }
-                        else
-                        {
-                            for (int i = 0; i < PrasiePeopleList.data.user.Count; i++)
+                                // This placeholder has only face set, so code that reads other
+                                // DetailsUser fields must allow for empty values.
+                                PraiseList.Add(new DetailsUser() { face = "pack://Application:,,,/Assets/ArticleDetail/add.png" });
+                            }
+                            else
                             {
-                                PraiseList.Add(PrasiePeopleList.data.user[i]);
+                                for (int i = 0; i < PrasiePeopleList.data.user.Count; i++)
+                                {
+                                    PraiseList.Add(PrasiePeopleList.data.user[i]);
+                                }
                             }
                         }
                     }
-                }
 
-                //更改UC  上方已经赞过的人数
-                if (PraiseList != null && PraiseList.Count >= 0)
-                {
-                    // PrasieUser is null until InitArticleContentSV has run. That only happens
-                    // when the article has content, so in that case the likers block is never
-                    // drawn.
-                    if(PrasieUser != null)
-                    PrasieUser(PrasiePeopleList.data.user == null ? "0" : PrasiePeopleList.data.user_praise_count.ToString());
-                }
+                    //更改UC  上方已经赞过的人数
+                    if (PraiseList != null && PraiseList.Count >= 0)
+                    {
+                        // PrasieUser is null until InitArticleContentSV has run. That only happens
+                        // when the article has content, so in that case the likers block is never
+                        // drawn.
+                        if(PrasieUser != null)
+                        PrasieUser(PrasiePeopleList.data.user == null ? "0" : PrasiePeopleList.data.user_praise_count.ToString());
+                    }
 
-                //更改UC  下方已经赞过的人数
-                if (BtnPraiseUC._BtnPraiseUC != null)
-                {
-                    BtnPraiseUC._BtnPraiseUC.BtnForDingCount.Text = PrasiePeopleList.data.all_praise_count.ToString();
+                    //更改UC  下方已经赞过的人数
+                    if (BtnPraiseUC._BtnPraiseUC != null)
+                    {
+                        BtnPraiseUC._BtnPraiseUC.BtnForDingCount.Text = PrasiePeopleList.data.all_praise_count.ToString();
+                    }
                 }
+            }
+            catch
+            {
+                //赞的用户读取失败时保留原有显示
             }
         }
         private async Task GetData()

@@ -84,10 +84,8 @@ namespace NorleDex.Pad_Pages.Bbs
             ViewUserInfoCommand = new DelegateCommand(ViewUserInfo);
             ViewBbsDetailsCommand = new DelegateCommand(ViewBbsDetails);
 
-            // Static event raised by BbsMainPage when one of its sort labels is tapped.
-            BbsMainPage.PostOrderChanged += BbsMainPage_PostOrderChanged;
-
             this.Loaded += BbsListPage_Loaded;
+            this.Unloaded += BbsListPage_Unloaded;
             this.SizeChanged += BbsListPage_SizeChanged;
         }
 
@@ -106,8 +104,18 @@ namespace NorleDex.Pad_Pages.Bbs
             }
         }
 
+        /// <summary>
+        /// A page that leaves stops listening to the sort labels; Loaded listens again.
+        /// </summary>
+        private void BbsListPage_Unloaded(object sender, RoutedEventArgs e)
+        {
+            BbsMainPage.PostOrderChanged -= BbsMainPage_PostOrderChanged;
+        }
+
         private async void BbsListPage_Loaded(object sender, RoutedEventArgs e)
         {
+            // Static event raised by BbsMainPage when one of its sort labels is tapped.
+            BbsMainPage.PostOrderChanged += BbsMainPage_PostOrderChanged;
             // Paging follows the horizontal scroll bar because the list scrolls sideways. If no
             // bar is found, only the first page ever loads.
             var scrollBar = VisualHelp.GetHorizontalScrollBar(ListViewForUserInBox);
@@ -258,11 +266,12 @@ namespace NorleDex.Pad_Pages.Bbs
         /// <param name="pageIndex">请求页数</param>
         private async Task GetBbsList(bool isRefresh, int pageIndex)
         {
+            // Does nothing while another fetch is running or when no category id was given; the
+            // check stays outside the try so that the finally below belongs to the running fetch.
+            if (isLoaded || string.IsNullOrEmpty(cid)) return;
+            isLoaded = true;
             try
             {
-                // Does nothing while another fetch is running or when no category id was given.
-                if (isLoaded || string.IsNullOrEmpty(cid)) return;
-                isLoaded = true;
                 BusyForGet.Visibility = Visibility.Visible;
 
                 // Asks for ten posts per page. pageIndex comes from the caller, and every caller

@@ -248,50 +248,58 @@ namespace NorleDex.Pad_Pages.UserCenter
         /// <returns></returns>
         private async Task GetPraisePeople()
         {
-            string html =
-                await
-                    HttpHelp.GetString("http://api.forum.example/V2discuss/getPraise?discuss_id=" +
-                                       id.ToString());
-            if (html.IsNotNullOrEmpty())
+            try
             {
-                PrasiePeopleList = html.Deserialize<BBSDetailsPraisePeopleDM>();
-                if (PrasiePeopleList.data != null && PrasiePeopleList.data.user != null)
+                string html =
+                    await
+                        HttpHelp.GetString("http://api.forum.example/V2discuss/getPraise?discuss_id=" +
+                                           id.ToString());
+                if (html.IsNotNullOrEmpty())
                 {
-                    // More than 7 likers shows the first 7 and appends an "add" icon entry.
-                    // Exactly 7 or fewer are all shown.
-                    if (PrasiePeopleList.data.user.Count > 7)
+                    PrasiePeopleList = html.Deserialize<BBSDetailsPraisePeopleDM>();
+                    if (PrasiePeopleList.data != null && PrasiePeopleList.data.user != null)
                     {
-                        for (int i = 0; i < 7; i++)
+                        PraiseList.Clear();
+                        // More than 7 likers shows the first 7 and appends an "add" icon entry.
+                        // Exactly 7 or fewer are all shown.
+                        if (PrasiePeopleList.data.user.Count > 7)
                         {
-                            PraiseList.Add(PrasiePeopleList.data.user[i]);
+                            for (int i = 0; i < 7; i++)
+                            {
+                                PraiseList.Add(PrasiePeopleList.data.user[i]);
+                            }
+                            var u = new DetailsUser()
+                            {
+                                face = "pack://Application:,,,/Assets/ArticleDetail/add.png",
+                            };
+                            PraiseList.Add(u);
                         }
-                        var u = new DetailsUser()
+                        else
                         {
-                            face = "pack://Application:,,,/Assets/ArticleDetail/add.png",
-                        };
-                        PraiseList.Add(u);
-                    }
-                    else
-                    {
-                        for (int i = 0; i < PrasiePeopleList.data.user.Count; i++)
-                        {
-                            PraiseList.Add(PrasiePeopleList.data.user[i]);
+                            for (int i = 0; i < PrasiePeopleList.data.user.Count; i++)
+                            {
+                                PraiseList.Add(PrasiePeopleList.data.user[i]);
+                            }
                         }
                     }
-                }
-                // Count >= 0 is always true, so this only checks for null before reporting the
-                // count.
-                if (PraiseList != null && PraiseList.Count >= 0)
-                {
-                    if (PrasieUser != null)
+                    // Count >= 0 is always true, so this only checks for null before reporting the
+                    // count.
+                    if (PraiseList != null && PraiseList.Count >= 0)
                     {
-                        PrasieUser(PrasiePeopleList.data.user == null ? "0" : PrasiePeopleList.data.user_praise_count.ToString());
+                        if (PrasieUser != null)
+                        {
+                            PrasieUser(PrasiePeopleList.data.user == null ? "0" : PrasiePeopleList.data.user_praise_count.ToString());
+                        }
                     }
+                    // Writes to the single static like button instance, so this assumes
+                    // InitArticleContentSV has already created it. Loaded runs GetData before this
+                    // call for that reason.
+                    BtnPraiseUC._BtnPraiseUC.BtnForDingCount.Text = PrasiePeopleList.data.all_praise_count.ToString();
                 }
-                // Writes to the single static like button instance, so this assumes
-                // InitArticleContentSV has already created it. Loaded runs GetData before this
-                // call for that reason.
-                BtnPraiseUC._BtnPraiseUC.BtnForDingCount.Text = PrasiePeopleList.data.all_praise_count.ToString();
+            }
+            catch
+            {
+                //赞的用户读取失败时保留原有显示
             }
         }
 

@@ -45,6 +45,10 @@ namespace NorleDex.Pad_Pages.UserCenter
         private int nextPageForCollection = 1;
         private int totalPagesForCollection;
         private bool isLoadForCollection;
+        //帖子收藏列表的页数与加载状态
+        private int nextPageForBbsList = 1;
+        private int totalPagesForBbsList;
+        private bool isLoadForBbsList;
 
         public UserCollectionPage()
         {
@@ -101,7 +105,7 @@ namespace NorleDex.Pad_Pages.UserCenter
             if (scrollBar != null && e.NewValue >= scrollBar.Maximum - 2)
             {
                 //加载更多
-                if (nextPageForCollection <= totalPagesForCollection)
+                if (nextPageForBbsList <= totalPagesForBbsList)
                 {
                     await GetBbsList(false);
                 }
@@ -113,15 +117,15 @@ namespace NorleDex.Pad_Pages.UserCenter
         /// </summary>
         private async Task GetCollectList(bool isRefresh)
         {
+            // A second call while this list is loading returns here, outside the try, so the
+            // finally below belongs to the running load. GetBbsList has its own flag.
+            if (isLoadForCollection)
+            {
+                return;
+            }
+            isLoadForCollection = true;
             try
             {
-                // This busy flag is shared with GetBbsList, so the two lists never load through
-                // this path at the same time.
-                if (isLoadForCollection)
-                {
-                    return;
-                }
-                isLoadForCollection = true;
                 var json =
                     await
                         HttpHelp.GetString(
@@ -164,8 +168,7 @@ namespace NorleDex.Pad_Pages.UserCenter
             finally
             {
                 isLoadForCollection = false;
-                // The busy indicator is hidden on every exit path, including the early return
-                // above.
+                // The busy indicator is hidden on every exit path of a load that ran.
                 PublicStatic.PadModeMainPage.BusyForGet.Visibility = Visibility.Hidden;
             }
         }
@@ -175,19 +178,19 @@ namespace NorleDex.Pad_Pages.UserCenter
         /// </summary>
         private async Task GetBbsList(bool isRefresh)
         {
+            if (isLoadForBbsList)
+            {
+                return;
+            }
+            isLoadForBbsList = true;
             try
             {
-                if (isLoadForCollection)
-                {
-                    return;
-                }
-                isLoadForCollection = true;
                 PublicStatic.PadModeMainPage.BusyForGet.Visibility = Visibility.Visible;
                 var json =
                     await
                         HttpHelp.GetString(
                             String.Format("http://api.example/V2discuss/getFavoriteList?page={0}&page_size=10",
-                                nextPageForCollection));
+                                nextPageForBbsList));
                 if (json.IsNotNullOrEmpty())
                 {
                     var result = ExpandForConvert.Deserialize<JsonForMyBbsList>(json);
@@ -202,8 +205,8 @@ namespace NorleDex.Pad_Pages.UserCenter
                         }
                         if (result.data.page != null)
                         {
-                            nextPageForCollection = result.data.page.current + 1;
-                            totalPagesForCollection = result.data.page.totalPages;
+                            nextPageForBbsList = result.data.page.current + 1;
+                            totalPagesForBbsList = result.data.page.totalPages;
                         }
                         foreach (var model in result.data.items)
                         {
@@ -217,7 +220,7 @@ namespace NorleDex.Pad_Pages.UserCenter
             }
             finally
             {
-                isLoadForCollection = false;
+                isLoadForBbsList = false;
                 PublicStatic.PadModeMainPage.BusyForGet.Visibility = Visibility.Hidden;
             }
         }
@@ -291,8 +294,8 @@ namespace NorleDex.Pad_Pages.UserCenter
                             // a tab keeps its loaded items.
                             if (ListForCollection.Count <= 0)
                             {
-                                // The page counter is reset because it may still hold the other
-                                // list's position.
+                                // The page counter is reset because an empty list starts again
+                                // from page one.
                                 nextPageForCollection = 1;
                                 await GetCollectList(true);
                             }
@@ -307,7 +310,7 @@ namespace NorleDex.Pad_Pages.UserCenter
                             }
                             if (ListForBbsList.Count <= 0)
                             {
-                                nextPageForCollection = 1;
+                                nextPageForBbsList = 1;
                                 await GetBbsList(true);
                             }
                         }

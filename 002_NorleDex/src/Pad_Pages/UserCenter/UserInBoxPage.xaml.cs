@@ -123,11 +123,12 @@ namespace NorleDex.Pad_Pages.UserCenter
         private async System.Threading.Tasks.Task GetInboxList(bool isRefresh, int pageIndex)
         {
             string result = null;
+            // Outside the try, so a call made while a fetch runs leaves its flag and busy control
+            // alone; the finally belongs to the running fetch.
+            if (isLoaded) return;
+            isLoaded = true;
             try
             {
-                // Inside the try so the finally still clears isLoaded and hides the busy control.
-                if (isLoaded) return;
-                isLoaded = true;
                 BusyForGet.Visibility = Visibility.Visible;
 
                 result = await HttpHelp.GetString(string.Format("http://winapi.ixrelor.com/inbox/index?page={0}&page_size=10", pageIndex));

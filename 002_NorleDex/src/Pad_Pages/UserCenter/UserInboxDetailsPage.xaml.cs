@@ -113,12 +113,12 @@ namespace NorleDex.Pad_Pages.UserCenter
         private async System.Threading.Tasks.Task GetInboxList(bool isRefresh, int pageIndex)
         {
             string result = null;
+            // Kept outside the try, so a call made while a fetch runs leaves its flag and busy
+            // control alone; the finally belongs to the running fetch.
+            if (isLoaded) return;
+            isLoaded = true;
             try
             {
-                // Kept inside the try so the finally still runs, which resets isLoaded and hides
-                // the busy control on this early return too.
-                if (isLoaded) return;
-                isLoaded = true;
                 BusyForGet.Visibility = Visibility.Visible;
 
                 result = await HttpHelp.GetString(string.Format("http://winapi.ixrelor.com/inbox/detail?id={0}&page={1}&page_size=10", id, pageIndex));
@@ -158,8 +158,7 @@ namespace NorleDex.Pad_Pages.UserCenter
                 BusyForGet.Visibility = Visibility.Collapsed;
             }
 
-            // Runs after finally, on every call including the early return, whenever items are
-            // present.
+            // Runs after finally, on every call that fetched, whenever items are present.
             if (ListForUserInbox.Count > 0)
             {
                 DisplayRelpyButton();

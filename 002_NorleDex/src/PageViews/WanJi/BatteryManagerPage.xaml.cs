@@ -60,6 +60,11 @@ namespace NorleDex.PageViews.WanJi
         private Random r;
 
         /// <summary>
+        /// 电池信息监听器
+        /// </summary>
+        private ManagementEventWatcher mew;
+
+        /// <summary>
         /// The nav menu and page key are set in the constructor, so they change as soon as the page
         /// is created, before it loads.
         /// </summary>
@@ -76,6 +81,31 @@ namespace NorleDex.PageViews.WanJi
             r = new Random((int)ExpendForTime.GetTimeStampInt());
 
             this.Loaded += BatteryManagerPage_Loaded;
+            this.Unloaded += BatteryManagerPage_Unloaded;
+        }
+
+        /// <summary>
+        /// Stops the listener and the timers when the page leaves; Loaded starts the listener and
+        /// the wobble again.
+        /// </summary>
+        private void BatteryManagerPage_Unloaded(object sender, RoutedEventArgs e)
+        {
+            if (mew != null)
+            {
+                mew.Stop();
+                mew.Dispose();
+                mew = null;
+            }
+            Timer fillTimer = Interlocked.Exchange(ref timer2, null);
+            if (fillTimer != null)
+            {
+                fillTimer.Dispose();
+            }
+            if (timer != null)
+            {
+                timer.Dispose();
+                timer = null;
+            }
         }
 
         private async void BatteryManagerPage_Loaded(object sender, RoutedEventArgs e)
@@ -129,11 +159,16 @@ namespace NorleDex.PageViews.WanJi
             }));
 
             // currIndex is read here without waiting for the queued increment, so the check may
-            // lag by one step; several ticks can reach this branch before timer2 is set to null.
+            // lag by one step; several ticks can reach this branch, and only the one that takes
+            // timer2 goes on.
             if (currIndex > batteryPrecent)
             {
-                timer2.Dispose();
-                timer2 = null;
+                Timer fillTimer = Interlocked.Exchange(ref timer2, null);
+                if (fillTimer == null)
+                {
+                    return;
+                }
+                fillTimer.Dispose();
 
                 await this.Dispatcher.BeginInvoke(new Action(() =>
                 {
@@ -272,10 +307,10 @@ namespace NorleDex.PageViews.WanJi
         private void BatteryStatusListener()
         {
             // Polls WMI every 10 seconds for modifications to any Win32_Battery instance. The
-            // watcher is held only in a local and is never stopped here.
+            // watcher is kept in mew so that Unloaded can stop it.
             WqlEventQuery wqlEQ = new WqlEventQuery("__InstanceModificationEvent", TimeSpan.FromSeconds(10),
                 "TargetInstance ISA 'Win32_Battery'"); //类似于WMI的触发器
-            ManagementEventWatcher mew = new ManagementEventWatcher(wqlEQ);//侦听器模式的订阅
+            mew = new ManagementEventWatcher(wqlEQ);//侦听器模式的订阅
             //添加新的事件处理
             mew.EventArrived += delegate (object ss, EventArrivedEventArgs ee)
             {

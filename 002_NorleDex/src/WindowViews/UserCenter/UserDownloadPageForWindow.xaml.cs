@@ -110,6 +110,11 @@ namespace NorleDex.WindowViews.UserCenter
                 }
                 isLoad = true;
                 BusyForGet.Visibility = Visibility.Visible;
+                //刷新时从第一页重新加载
+                if (isRefresh)
+                {
+                    nextPage = 1;
+                }
                 string getString = await HttpHelp.GetString($"http://winapi.example/history/glist?page={nextPage}&page_size={16}");
                 if (getString.IsNotNullOrEmpty())
                 {
@@ -118,6 +123,10 @@ namespace NorleDex.WindowViews.UserCenter
                     // the list. An empty later page only clears the busy state.
                     if (jsonResult != null && jsonResult.list != null && jsonResult.list.Count > 0)
                     {
+                        if (isRefresh)
+                        {
+                            ListForApp.Clear();
+                        }
                         if (jsonResult.page != null)
                         {
                             nextPage = jsonResult.page.current + 1;

@@ -89,8 +89,13 @@ namespace NorleDex.WindowViews.WanJi
             // takes over.
             if (currIndex > batteryPrecent)
             {
-                timer2.Dispose();
-                timer2 = null;
+                // Only the tick that takes the fill timer goes on; overlapping ticks stop here.
+                Timer fillTimer = Interlocked.Exchange(ref timer2, null);
+                if (fillTimer == null)
+                {
+                    return;
+                }
+                fillTimer.Dispose();
                 await this.Dispatcher.BeginInvoke(new Action(() =>
                 {
                     if (batteryPrecent >= 1)
