@@ -122,6 +122,18 @@ namespace NorleDex.Tests
         }
 
         [Fact]
+        public void WallPaperHelper_TickWithoutPicturesEndsTheChainSoStartCanRearm()
+        {
+            PublicStatic.WallPaperPath = Directory.CreateTempSubdirectory("norledex").FullName;
+            File.WriteAllText(Path.Combine(PublicStatic.WallPaperPath, "notes.txt"), "");
+            WallPaperHelper.IsRunning = true;
+            var tick = typeof(WallPaperHelper).GetMethod("TimerCallback", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static);
+
+            Assert.True(Task.Run(() => tick.Invoke(null, new object[] { null })).Wait(TimeSpan.FromSeconds(5)));
+            Assert.False(WallPaperHelper.IsRunning);
+        }
+
+        [Fact]
         public void DataCacheHelper_ReadsBackWhatItSaved()
         {
             DataCacheHelper.LocalFolder = Directory.CreateTempSubdirectory("norledex").FullName + Path.DirectorySeparatorChar;

@@ -2,8 +2,8 @@ using System;
 using System.Diagnostics;
 using System.IO;
 using System.Net.Sockets;
-using System.Text;
 using System.Threading;
+using NorleDex.Common;
 using Xunit;
 
 namespace NorleDex.Tests
@@ -19,7 +19,7 @@ namespace NorleDex.Tests
             var keys = Path.Combine(registry, "LocalMachine", "software", "microsoft", "windows", "currentversion");
             Directory.CreateDirectory(Path.Combine(keys, "run"));
             File.WriteAllText(Path.Combine(keys, "run", "values.xml"),
-                "<values><value name=\"Tray\" type=\"string\">C:\\tray.exe</value></values>");
+                "<values><value name=\"托盘Tray\" type=\"string\">C:\\tray.exe</value></values>");
 
             var start = new ProcessStartInfo("mono", $"\"{Path.Combine(AppContext.BaseDirectory, "SpeedUpPowerServiceForm.exe")}\" \"{AppContext.BaseDirectory}\"");
             start.Environment["MONO_REGISTRY_PATH"] = registry;
@@ -29,6 +29,8 @@ namespace NorleDex.Tests
             {
                 try
                 {
+                    // A probe connection waits for the helper to listen; the page's own helper
+                    // class then connects once and sends the entry.
                     for (int i = 0; !client.Connected; i++)
                     {
                         try
@@ -40,14 +42,15 @@ namespace NorleDex.Tests
                             Thread.Sleep(100);
                         }
                     }
-                    client.Send(Encoding.ASCII.GetBytes("false,Tray,C:\\tray.exe -min"));
+                    client.Close();
+                    TcpSocketHelper.ClientSendMess("false,托盘Tray,C:\\tray.exe -min");
 
                     var disabled = Path.Combine(keys, "velrezorun", "values.xml");
                     for (int i = 0; i < 50 && !File.Exists(disabled); i++)
                     {
                         Thread.Sleep(100);
                     }
-                    Assert.Contains("name=\"Tray\"", File.ReadAllText(disabled));
+                    Assert.Contains("name=\"托盘Tray\"", File.ReadAllText(disabled));
                     Assert.Contains("C:\\tray.exe -min", File.ReadAllText(disabled));
                     Assert.DoesNotContain("Tray", File.ReadAllText(Path.Combine(keys, "run", "values.xml")));
                 }

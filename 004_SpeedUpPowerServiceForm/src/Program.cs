@@ -49,7 +49,7 @@ namespace SpeedUpPowerServiceForm
                     while ((i = client.Receive(bytesFrom)) != 0)
                     {
                         //请求格式：true|false,名称,路径
-                        string[] strs = Encoding.ASCII.GetString(bytesFrom, 0, i).Split(new[] { ',' }, 3);
+                        string[] strs = Encoding.UTF8.GetString(bytesFrom, 0, i).Split(new[] { ',' }, 3);
                         if (strs.Length == 3 && MoveMachineEntry(strs[0] == "true", strs[1], strs[2]))
                         {
                             SendStartupEntries();

@@ -47,7 +47,7 @@ namespace NorleDex.Common
         }
         public static void ClientSendMess(string message)
         {
-            newclient.Send(System.Text.Encoding.ASCII.GetBytes(message));
+            newclient.Send(System.Text.Encoding.UTF8.GetBytes(message));
         }
 
         public static string ClientReceMess(string message)
@@ -58,7 +58,8 @@ namespace NorleDex.Common
             // string.
             int recv = newclient.Receive(data);
 
-            string stringdata = Encoding.ASCII.GetString(data, 0, recv);
+            // Decoded as the request was encoded, so non-ASCII text comes back intact.
+            string stringdata = Encoding.Default.GetString(data, 0, recv);
             Console.WriteLine(stringdata);
 
             return stringdata;

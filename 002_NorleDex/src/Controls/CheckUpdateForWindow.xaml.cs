@@ -256,21 +256,37 @@ namespace NorleDex.Controls
             this.pbDown.Maximum = response.ContentLength;
             ThreadPool.QueueUserWorkItem((obj) =>
             {
-                var responseStream = response.GetResponseStream();
-                var stream = new FileStream(savePath + "\\" + name, FileMode.Create);
-
-                byte[] bArr = new byte[1024];
-                long iTotalSize = 0;
-                int size = responseStream.Read(bArr, 0, bArr.Length);
-                while (size > 0)
+                try
                 {
-                    stream.Write(bArr, 0, size);
-                    iTotalSize += size;
-                    this.pbDown.Dispatcher.BeginInvoke(new ProgressBarSetter(SetProgressBar), iTotalSize);
-                    size = responseStream.Read(bArr, 0, bArr.Length);
+                    using (var responseStream = response.GetResponseStream())
+                    using (var stream = new FileStream(savePath + "\\" + name, FileMode.Create))
+                    {
+                        byte[] bArr = new byte[1024];
+                        long iTotalSize = 0;
+                        int size = responseStream.Read(bArr, 0, bArr.Length);
+                        while (size > 0)
+                        {
+                            stream.Write(bArr, 0, size);
+                            iTotalSize += size;
+                            this.pbDown.Dispatcher.BeginInvoke(new ProgressBarSetter(SetProgressBar), iTotalSize);
+                            size = responseStream.Read(bArr, 0, bArr.Length);
+                        }
+                        responseStream.Close();
+                        stream.Close();
+                    }
                 }
-                responseStream.Close();
-                stream.Close();
+                catch (Exception)
+                {
+                    //下载中断时恢复更新信息并提示网络异常
+                    this.Dispatcher.BeginInvoke(new Action(() =>
+                    {
+                        this.BtnForPublish.IsEnabled = true;
+                        this.pbDown.Visibility = Visibility.Hidden;
+                        this.TxtTip.Visibility = Visibility.Hidden;
+                        this.area_UpdateInfo.Visibility = Visibility.Visible;
+                        ToastHelp.ShowPadToast("网络异常", 2);
+                    }));
+                }
             }, null);
         }
 

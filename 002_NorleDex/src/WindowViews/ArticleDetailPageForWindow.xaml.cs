@@ -82,6 +82,8 @@ namespace NorleDex.WindowViews
 
         private async void ArticleDetailPageForWindow_Loaded(object sender, RoutedEventArgs e)
         {
+            //文章只在第一次加载时获取，返回本页时保留已显示的内容
+            this.Loaded -= ArticleDetailPageForWindow_Loaded;
             nowArticleId = PublicStatic.NowSelectedArticleId;
             DebugHelper.PrintMsgInConsole(nowArticleId);
             await GetData();

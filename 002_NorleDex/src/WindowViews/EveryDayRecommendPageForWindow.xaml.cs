@@ -170,8 +170,7 @@ namespace NorleDex.WindowViews
                 BusyForLoad.Visibility = Visibility.Visible;
                 var str = await HttpHelp.GetString(
                     $"http://winapi.appservice.example/recommend/glist?page={pageIndex}&page_size=10");
-                // An empty response leaves isLoad true and the busy indicator visible, so no later
-                // request can start.
+                // An empty response releases isLoad and hides the busy indicator below.
                 if (str.IsNotNullOrEmpty())
                 {
                     if (isRefresh)
@@ -213,6 +212,11 @@ namespace NorleDex.WindowViews
                         isLoad = false;
                         BusyForLoad.Visibility = Visibility.Collapsed;
                     }
+                }
+                else
+                {
+                    isLoad = false;
+                    BusyForLoad.Visibility = Visibility.Collapsed;
                 }
             }
             catch

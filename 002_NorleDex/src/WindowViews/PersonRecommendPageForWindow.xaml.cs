@@ -188,8 +188,8 @@ namespace NorleDex.WindowViews
                     }
                     
                 }
-                // When the reply is empty or null, isLoad is not reset on this path, so no later
-                // page is requested.
+                // An empty or null reply also ends here, so isLoad is reset for the next page.
+                isLoad = false;
                 BusyForGet.Visibility = Visibility.Collapsed;
             }
             catch

@@ -53,8 +53,8 @@ namespace NorleDex.PC_Pages.UserCenter
 
             try
             {
-                // The reply text goes into the query string as typed, with no escaping.
-                var resultStr = await HttpHelp.GetString(string.Format("http://winapi.example/inbox/saveInbox?id={0}&message_c={1}", id, this.CommentContent.Text));
+                // The reply text is escaped for the query string, so &, #, + and % arrive as typed.
+                var resultStr = await HttpHelp.GetString(string.Format("http://winapi.example/inbox/saveInbox?id={0}&message_c={1}", id, Uri.EscapeDataString(this.CommentContent.Text)));
                 if (resultStr.IsNotNullOrEmpty())
                 {
                     BaseModelForJson result = resultStr.Deserialize<BaseModelForJson>();

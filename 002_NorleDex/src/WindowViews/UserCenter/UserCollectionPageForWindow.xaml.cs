@@ -47,14 +47,13 @@ namespace NorleDex.WindowViews.UserCenter
         }
 
         /// <summary>
-        /// Shared busy flag for both tabs. While a GetCollectList or GetBbsList call is in flight,
-        /// any other load returns at once, so a scroll event during a request cannot issue a second
-        /// page request.
+        /// Busy flag of the app tab. While a GetCollectList call is in flight, another one returns
+        /// at once, so a scroll event during a request cannot issue a second page request.
         /// </summary>
         private bool isLoaded;
         /// <summary>
-        /// One page cursor shared by the app and post tabs. tbtn_Checked resets it to 1 on every
-        /// tab switch, and each successful load sets it to the server's current page plus one.
+        /// Page cursor of the app tab. tbtn_Checked resets it to 1 when the tab's list is empty,
+        /// and each successful load sets it to the server's current page plus one.
         /// </summary>
         private int nextPage = 1;
         /// <summary>
@@ -62,6 +61,10 @@ namespace NorleDex.WindowViews.UserCenter
         /// &lt;= totalPages (1 &lt;= 0) blocks scroll loading.
         /// </summary>
         private int totalPages;
+        //帖子收藏列表的加载状态与页数
+        private bool isLoadedForBbsList;
+        private int nextPageForBbsList = 1;
+        private int totalPagesForBbsList;
 
         public UserCollectionPageForWindow()
         {
@@ -138,9 +141,8 @@ namespace NorleDex.WindowViews.UserCenter
             {
                 if (e.NewValue >= scrollBar.Maximum - 2)
                 {
-                    // Uses the same nextPage and totalPages as the app tab. These values come from
-                    // whichever tab loaded last after the reset in tbtn_Checked.
-                    if (nextPage <= totalPages)
+                    // The post tab keeps its own page cursor and total.
+                    if (nextPageForBbsList <= totalPagesForBbsList)
                     {
                         await GetBbsList(false);
                     }
@@ -151,15 +153,15 @@ namespace NorleDex.WindowViews.UserCenter
         //获取APP收藏
         private async Task GetCollectList(bool isRefresh)
         {
-            // The isLoaded check sits inside try, so an early return still runs finally. That
-            // clears isLoaded while the other request may still be running.
+            // The isLoaded check sits outside the try, so an early return leaves the running
+            // request's flag and busy indicator to its own finally.
+            if (isLoaded)
+            {
+                return;
+            }
+            isLoaded = true;
             try
             {
-                if (isLoaded)
-                {
-                    return;
-                }
-                isLoaded = true;
                 if (BusyForGet != null)
                 {
                     BusyForGet.Visibility = Visibility.Visible;
@@ -200,17 +202,17 @@ namespace NorleDex.WindowViews.UserCenter
         //获取帖子收藏
         private async Task GetBbsList(bool isRefresh)
         {
+            if (isLoadedForBbsList)
+            {
+                return;
+            }
+            isLoadedForBbsList = true;
             try
             {
-                if (isLoaded)
-                {
-                    return;
-                }
-                isLoaded = true;
                 BusyForGet.Visibility = Visibility.Visible;
                 // Requests 10 posts per page, unlike the 16 apps per page. There is no uid
                 // parameter in this query.
-                string getString = await HttpHelp.GetString($"http://winapi.example/V2discuss/getFavoriteList?page={nextPage}&page_size=10");
+                string getString = await HttpHelp.GetString($"http://winapi.example/V2discuss/getFavoriteList?page={nextPageForBbsList}&page_size=10");
                 if (getString.IsNotNullOrEmpty())
                 {
                     JsonForMyBbsList jsonResult = getString.Deserialize<JsonForMyBbsList>();
@@ -224,8 +226,8 @@ namespace NorleDex.WindowViews.UserCenter
                         }
                         if (jsonResult.data.page != null)
                         {
-                            nextPage = jsonResult.data.page.current + 1;
-                            totalPages = jsonResult.data.page.totalPages;
+                            nextPageForBbsList = jsonResult.data.page.current + 1;
+                            totalPagesForBbsList = jsonResult.data.page.totalPages;
                         }
                         foreach (ItemForBbsList itemForBbsList in jsonResult.data.items)
                         {
@@ -239,7 +241,7 @@ namespace NorleDex.WindowViews.UserCenter
             }
             finally
             {
-                isLoaded = false;
+                isLoadedForBbsList = false;
                 BusyForGet.Visibility = Visibility.Hidden;
             }
         }
@@ -361,20 +363,20 @@ namespace NorleDex.WindowViews.UserCenter
                             ListViewForBbsList.Visibility = Visibility.Hidden;
                             ListViewForArticle.Visibility = Visibility.Visible;
                         }
-                        nextPage = 1;
-                        // A tab's data is fetched only while its list is empty. Switching back
-                        // does not refresh rows that are already shown.
+                        // A tab's data is fetched only while its list is empty, from page one.
+                        // Switching back does not refresh rows that are already shown.
                         if (ListForArticle.Count <= 0)
                         {
+                            nextPage = 1;
                             await GetCollectList(true);
                         }
                         break;
                     case "tbtn_Post":
                         ListViewForArticle.Visibility = Visibility.Hidden;
                         ListViewForBbsList.Visibility = Visibility.Visible;
-                        nextPage = 1;
                         if (ListForBbsList.Count <= 0)
                         {
+                            nextPageForBbsList = 1;
                             await GetBbsList(true);
                         }
                         break;

@@ -148,13 +148,14 @@ namespace NorleDex.WindowViews.UserCenter
                     }
                 }
                 // An empty or null response falls back to the local list rather than leaving the
-                // page unchanged.
+                // page unchanged, and releases the flag for the next page.
                 if (!jsonStr.IsNotNullOrEmpty())
                 {
                     foreach (var item in list)
                     {
                         ListForArticle.Add(item);
                     }
+                    this.isLoad = false;
                 }
                 this.BusyForGet.Visibility = System.Windows.Visibility.Collapsed;
             }
