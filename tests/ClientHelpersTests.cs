@@ -134,6 +134,12 @@ namespace NorleDex.Tests
         }
 
         [Fact]
+        public void MD5Encrypt_GivesTheHexDigest()
+        {
+            Assert.Equal("900150983cd24fb0d6963f7d28e17f72", Utils.MD5Encrypt("abc"));
+        }
+
+        [Fact]
         public void DataCacheHelper_ReadsBackWhatItSaved()
         {
             DataCacheHelper.LocalFolder = Directory.CreateTempSubdirectory("norledex").FullName + Path.DirectorySeparatorChar;

@@ -52,6 +52,17 @@ namespace NorleDex.Tests
         }
 
         [Fact]
+        public void GetUrlParam_ReadsTheQueryOfAWholeUrl()
+        {
+            string url = "http://winapi.example/app/detail?id=7&flag&id=9&name=a=b&";
+
+            Assert.Equal("9", url.GetUrlParam("id"));
+            Assert.Equal("", url.GetUrlParam("flag"));
+            Assert.Equal("a=b", url.GetUrlParam("name"));
+            Assert.Null(url.GetUrlParam("page"));
+        }
+
+        [Fact]
         public void IsNotNullOrEmpty_TreatsNullTextAsEmpty()
         {
             Assert.True("x".IsNotNullOrEmpty());

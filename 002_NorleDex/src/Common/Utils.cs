@@ -15,7 +15,13 @@ namespace NorleDex.Common
         {
             MD5CryptoServiceProvider client = new MD5CryptoServiceProvider();
             byte[] s = client.ComputeHash(Encoding.Default.GetBytes(strText));
-            return Encoding.Default.GetString(s);
+            //每个字节写成两位小写十六进制
+            StringBuilder hex = new StringBuilder();
+            foreach (byte b in s)
+            {
+                hex.Append(b.ToString("x2"));
+            }
+            return hex.ToString();
         }
         #endregion
     }

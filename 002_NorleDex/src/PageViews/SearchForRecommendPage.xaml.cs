@@ -137,6 +137,11 @@ namespace NorleDex.PageViews
             {
                 isLoad = false;
                 PublicStatic.PadModeMainPage.BusyForGet.Visibility = Visibility.Collapsed;
+                //搜索失败时允许再次搜索同一内容
+                if (isRefresh)
+                {
+                    lastSearchStr = "";
+                }
                 ToastHelp.ShowPadToast("网络异常", 2);
             }
         }
@@ -162,7 +167,7 @@ namespace NorleDex.PageViews
         private async void SearchImage_OnMouseLeftButtonUp(object sender, MouseButtonEventArgs e)
         {
             string txt = SearchTextBox.Text;
-            if (!string.IsNullOrEmpty(txt) && txt != lastSearchStr)
+            if (!string.IsNullOrEmpty(txt) && txt != lastSearchStr && !isLoad)
             {
                 lastSearchStr = txt;
                 await GetData(true, txt);
@@ -184,13 +189,13 @@ namespace NorleDex.PageViews
         }
 
         /// <summary>
-        /// Empty text, or the same text as the last search, does nothing, so repeating Enter does
-        /// not reload page 1.
+        /// Empty text, the same text as the last search, or a search while a page loads does
+        /// nothing, so repeating Enter does not reload page 1.
         /// </summary>
         private async System.Threading.Tasks.Task RunSearch()
         {
             string txt = SearchTextBox.Text;
-            if (!string.IsNullOrEmpty(txt) && txt != lastSearchStr)
+            if (!string.IsNullOrEmpty(txt) && txt != lastSearchStr && !isLoad)
             {
                 InputPanelHelper.HideInputPanel();
                 lastSearchStr = txt;

@@ -130,7 +130,11 @@ namespace NorleDex.WindowViews
         /// </summary>
         ~AppRecommendMainPage()
         {
-            Current = null;
+            //只清除指向本实例的引用，较新的实例保持不变
+            if (Current == this)
+            {
+                Current = null;
+            }
         }
 
         #endregion

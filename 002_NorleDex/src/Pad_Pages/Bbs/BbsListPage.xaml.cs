@@ -151,6 +151,12 @@ namespace NorleDex.Pad_Pages.Bbs
 
         private async void BbsMainPage_PostOrderChanged(PostOrderChangedArgs e)
         {
+            // A fetch still running finishes first, so the refresh below is not dropped and its
+            // paging is not overwritten by the older sort.
+            while (isLoaded)
+            {
+                await Task.Delay(50);
+            }
             // Reset first so the best-only filter from an earlier Best choice doesn't carry into
             // New or Hot.
             is_best = "0";

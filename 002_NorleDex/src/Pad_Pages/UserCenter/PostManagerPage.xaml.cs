@@ -153,6 +153,11 @@ namespace NorleDex.Pad_Pages.UserCenter
                             ListForUserPostList.Add(itemForIntegralShop);
                         }
                     }
+                    else if (isRefresh)
+                    {
+                        //该分类没有帖子时清空上一分类的列表
+                        ListForUserPostList.Clear();
+                    }
                 }
             }
             catch
@@ -166,12 +171,16 @@ namespace NorleDex.Pad_Pages.UserCenter
         }
 
         /// <summary>
-        /// Both tabs reset to page 1 and refresh. If a load is still running, the refresh is
-        /// dropped by the isLoaded guard and the list keeps the previous tab's items.
+        /// Both tabs reset to page 1 and refresh. If a load is still running, the refresh waits
+        /// for it to end, so the list and paging follow the tab chosen last.
         /// </summary>
         private async void tbtn_Checked(object sender, System.Windows.RoutedEventArgs e)
         {
             ToggleButton button = sender as ToggleButton;
+            while (isLoaded)
+            {
+                await Task.Delay(50);
+            }
             if (null != button)
             {
                 switch (button.Name)

@@ -62,9 +62,10 @@ namespace NorleDex.Pad_Pages.WanJi
         {
             // The rose is rotated opposite to the heading so north stays pointing north. The
             // labels are rotated back by the same angle so they stay upright. For example, a
-            // heading of 30 gives degree 330. The sensor event arrives off the UI thread, so the
-            // update is marshalled through the Dispatcher.
-            double degree = 360 - (float)args.Reading.HeadingTrueNorth.Value;
+            // heading of 30 gives degree 330. A sensor without a true-north heading gives the
+            // magnetic one. The sensor event arrives off the UI thread, so the update is
+            // marshalled through the Dispatcher.
+            double degree = 360 - (float)(args.Reading.HeadingTrueNorth.HasValue ? args.Reading.HeadingTrueNorth.Value : args.Reading.HeadingMagneticNorth);
             Dispatcher.BeginInvoke(new Action(()=> 
             {
                 Transform.Angle = degree;
@@ -108,15 +109,19 @@ namespace NorleDex.Pad_Pages.WanJi
         {
             Dispatcher.BeginInvoke(new Action(() =>
             {
-                // The value is formatted to six decimals with '°' replacing the point, and the
-                // last six digits are then split as two digits before "'" and "." and two after.
-                // For example, 31.234567 shows as 31°2345'67.", so it shows decimal digits and is
-                // not converted to minutes and seconds.
-                string latitudeStr = args.Position.Coordinate.Latitude.ToString("0.000000").Replace('.', '°');
-                string longitudeStr = args.Position.Coordinate.Longitude.ToString("0.000000").Replace('.', '°');
-                LatitudeText.Text = string.Format("{0}'{1}.{2}\"", latitudeStr.Substring(0, latitudeStr.Length - 4), latitudeStr.Substring(latitudeStr.Length - 4, 2), latitudeStr.Substring(latitudeStr.Length - 2, 2));
-                LongitudeText.Text = string.Format("{0}'{1}.{2}\"", longitudeStr.Substring(0, longitudeStr.Length - 4), longitudeStr.Substring(longitudeStr.Length - 4, 2), longitudeStr.Substring(longitudeStr.Length - 2, 2));
+                // Degrees, minutes and seconds; for example, 31.234567 shows as 31°14'04.44".
+                LatitudeText.Text = ToDegreeMinuteSecond(args.Position.Coordinate.Latitude);
+                LongitudeText.Text = ToDegreeMinuteSecond(args.Position.Coordinate.Longitude);
             }));
+        }
+
+        /// <summary>
+        /// 转换为度分秒，秒保留两位小数
+        /// </summary>
+        private static string ToDegreeMinuteSecond(double value)
+        {
+            long hundredths = (long)Math.Round(Math.Abs(value) * 360000);
+            return string.Format("{0}{1}°{2:00}'{3:00.00}\"", value < 0 ? "-" : "", hundredths / 360000, hundredths / 6000 % 60, hundredths % 6000 / 100.0);
         }
     }
 }

@@ -83,7 +83,14 @@ namespace NorleDex.Pad_Pages.WanJi
             // page reuses it and does not prompt for elevation again.
             if (System.Diagnostics.Process.GetProcessesByName("SpeedUpPowerServiceForm").FirstOrDefault() == null)
             {
-                MyProc.Start();
+                try
+                {
+                    MyProc.Start();
+                }
+                catch (System.ComponentModel.Win32Exception)
+                {
+                    //用户拒绝提升权限时，页面照常打开，只是本机启动项无法更改
+                }
             }
 
             #region 赋值数据
@@ -467,12 +474,12 @@ namespace NorleDex.Pad_Pages.WanJi
 
         private void ToggleButton_Checked(object sender, RoutedEventArgs e)
         {
-            // The entry is found by matching the row's title, bound through Tag. If nothing
-            // matches, currentSpeed keeps its previous entry and that entry gets acted on.
-            object title = (sender as System.Windows.Controls.Primitives.ToggleButton).Tag;
+            // The entry is the row's own item, so a title found in both the user and the machine
+            // group still acts on the row that was toggled.
+            object row = (sender as System.Windows.Controls.Primitives.ToggleButton).DataContext;
             foreach (Models.Speed list in NorleDex.Models.PublicStatic.lists)
             {
-                if (list.title.Equals(title.ToString()))
+                if (list == row)
                 {
                     NorleDex.Models.PublicStatic.currentSpeed = list;
                     break;
@@ -497,10 +504,10 @@ namespace NorleDex.Pad_Pages.WanJi
 
         private void ToggleButton_Unchecked(object sender, RoutedEventArgs e)
         {
-            object title = (sender as System.Windows.Controls.Primitives.ToggleButton).Tag;
+            object row = (sender as System.Windows.Controls.Primitives.ToggleButton).DataContext;
             foreach (Models.Speed list in NorleDex.Models.PublicStatic.lists)
             {
-                if (list.title.Equals(title.ToString()))
+                if (list == row)
                 {
                     NorleDex.Models.PublicStatic.currentSpeed = list;
                     break;

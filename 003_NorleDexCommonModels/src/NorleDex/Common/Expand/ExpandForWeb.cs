@@ -14,12 +14,13 @@ namespace NorleDex.Common.Expand
 		public static string GetUrlParam(this string url, string paramName)
 		{
 			var paramDictionary = new Dictionary<string, string>();
-			// Expects only the query part, as in "a=1&b=2"; the path and any leading "?" are not
-			// stripped.
-			foreach (var paramItem in url.Split('&'))
+			// Takes a whole URL or only the query part, as in "a=1&b=2"; everything up to the
+			// first "?" is skipped.
+			foreach (var paramItem in url.Substring(url.IndexOf('?') + 1).Split(new[] { '&' }, System.StringSplitOptions.RemoveEmptyEntries))
 			{
-				// A piece with no "=" throws on the index, and a repeated name throws on Add.
-				paramDictionary.Add(paramItem.Split('=')[0], paramItem.Split('=')[1]);
+				// A piece with no "=" has an empty value, and a repeated name keeps its last value.
+				var pair = paramItem.Split(new[] { '=' }, 2);
+				paramDictionary[pair[0]] = pair.Length > 1 ? pair[1] : "";
 			}
 
 			if (paramDictionary.ContainsKey(paramName))
