@@ -98,7 +98,8 @@ namespace NorleDex.WindowViews.UserCenter
 
         private void Window_KeyDown(object sender, KeyEventArgs e)
         {
-            if (e.Key==Key.Return)
+            //登录进行中时按钮不可用，回车同样不再提交
+            if (e.Key==Key.Return && BtnForLogin.IsEnabled)
             {
                 BtnForLogin_OnClick(null, null);
             }

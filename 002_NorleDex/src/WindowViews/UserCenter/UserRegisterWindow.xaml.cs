@@ -222,10 +222,11 @@ namespace NorleDex.WindowViews.UserCenter
         /// <param name="e"></param>
         private void Window_KeyDown(object sender, KeyEventArgs e)
         {
-            if (e.Key == Key.Enter)
+            // Enter runs the same validation and submit path as the button, and only while the
+            // button is enabled: the terms are agreed and no registration is running. The handler
+            // never reads sender or e, so passing null is harmless.
+            if (e.Key == Key.Enter && BtnForRegister.IsEnabled)
             {
-                // Enter runs the same validation and submit path as the button. The handler never
-                // reads sender or e, so passing null is harmless.
                 this.BtnForRegister_OnClick(null, null);
             }
         }
