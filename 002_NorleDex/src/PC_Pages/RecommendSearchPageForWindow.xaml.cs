@@ -245,8 +245,8 @@ namespace NorleDex.PC_Pages
             {
                 isLoad = false;
                 this.BusyForGet.Visibility = Visibility.Collapsed;
-                // The error notice is created or retitled but not added to the grid here, so it
-                // shows only if an empty-result path adds it later.
+                // With nothing listed, the error notice is created or retitled and shown in the
+                // result grid, so the user can retry.
                 if (ListForDownloadApp.Count <= 0)
                 {
                     if (oppsControl == null)
@@ -257,6 +257,12 @@ namespace NorleDex.PC_Pages
                     else
                     {
                         oppsControl.SetTip("网络异常,请稍候重试");
+                    }
+                    if (!GridSearchResult.Children.Contains(oppsControl))
+                    {
+                        this.StackPanelHotSearch.Visibility = Visibility.Collapsed;
+                        this.GridSearchResult.Visibility = Visibility.Visible;
+                        GridSearchResult.Children.Add(oppsControl);
                     }
                 }
                 ToastHelp.ShowPadToast("网络异常", 2);

@@ -77,15 +77,15 @@ namespace NorleDex.PageViews
 
 		private async Task GetUserInfoCount()
 		{
+			// Guards against overlapping requests while one is in flight, outside the try; the
+			// running request resets the flag in finally, so a later load fetches again.
+			if (isLoaded)
+			{
+				return;
+			}
+			isLoaded = true;
 			try
 			{
-				// Guards against overlapping requests while one is in flight; the flag is reset in
-				// finally, so a later load fetches again.
-				if (isLoaded)
-				{
-					return;
-				}
-				isLoaded = true;
 				string url = string.Format("http://api.example/usercenter/detail");
 				var jsonStr = await HttpHelp.GetString(url);
 				if (jsonStr.IsNotNullOrEmpty())

@@ -132,10 +132,16 @@ namespace NorleDex.WindowViews
                                 oppsControl = new OppsControl("暂无数据");
                                 oppsControl.OppsButtonEvent += BtnRefresh_Click;
                             }
-                            // There is no Contains check on this path, unlike the catch block, so
-                            // adding a control that is already in the grid throws. That exception
-                            // lands in the catch below.
-                            LayoutGrid.Children.Add(oppsControl);
+                            else
+                            {
+                                oppsControl.SetTip("暂无数据");
+                            }
+                            // Like the catch block, the panel is added only when it is not in the
+                            // grid yet.
+                            if (!LayoutGrid.Children.Contains(oppsControl))
+                            {
+                                LayoutGrid.Children.Add(oppsControl);
+                            }
                         }
                     }
                 }

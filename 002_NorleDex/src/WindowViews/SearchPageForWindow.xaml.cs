@@ -144,6 +144,10 @@ namespace NorleDex.WindowViews
                                     oppsControl = new OppsControl("暂无数据");
                                     oppsControl.OppsButtonEvent += BtnRefresh_Click;
                                 }
+                                else
+                                {
+                                    oppsControl.SetTip("暂无数据");
+                                }
                                 // The panel is added only when the list is still empty, so a later
                                 // empty page never covers results already shown.
                                 LayoutGrid.Children.Add(oppsControl);

@@ -86,15 +86,15 @@ namespace NorleDex.Pad_Pages.UserCenter
         /// </summary>
         private async Task GetFollowList()
         {
+            // A second call during a request returns at once, before the try, so the finally block
+            // of the running request alone resets the flag and hides the busy indicator.
+            if (isLoaded)
+            {
+                return;
+            }
+            isLoaded = true;
             try
             {
-                // A second call during a request returns at once; the finally block still runs and
-                // hides the busy indicator early while the first request continues.
-                if (isLoaded)
-                {
-                    return;
-                }
-                isLoaded = true;
                 BusyForGet.Visibility = System.Windows.Visibility.Visible;
                 string resultString =
                     await HttpHelp.GetString(string.Format("http://winapi.example/usercenter/follow_user?is_follow={0}", is_follow));
