@@ -182,9 +182,8 @@ namespace NorleDex.PC_Pages
                         GridSearchResult.Children.Remove(oppsControl);
                     }
                 }
-                // The keyword is inserted without URL encoding, so characters like & or spaces
-                // reach the query string as typed.
-                string jsonStr = await HttpHelp.GetString(string.Format("http://winapi.example/search/app?k={0}&page={1}&page_size={2}", strKey, nextPage, 16));
+                // The keyword is escaped, so characters like & or spaces reach the server as typed.
+                string jsonStr = await HttpHelp.GetString(string.Format("http://winapi.example/search/app?k={0}&page={1}&page_size={2}", System.Uri.EscapeDataString(strKey), nextPage, 16));
                 if (jsonStr.IsNotNullOrEmpty())
                 {
                     var jsonModel = jsonStr.Deserialize<JsonForRecommendSearch>();

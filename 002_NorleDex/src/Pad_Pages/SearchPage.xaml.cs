@@ -27,7 +27,7 @@ namespace NorleDex.Pad_Pages
             ListForArticle.Clear();
             try
             {
-                var jsonStr = await HttpHelp.GetString(String.Format("http://winapi.example/search/article?k={0}&page={1}&page_size={2}", TextBoxForSearch.Text, 1, 16));
+                var jsonStr = await HttpHelp.GetString(String.Format("http://winapi.example/search/article?k={0}&page={1}&page_size={2}", Uri.EscapeDataString(TextBoxForSearch.Text), 1, 16));
                 var jsonObj = jsonStr.IsNotNullOrEmpty() ? ExpandForConvert.Deserialize<JsonForSearch>(jsonStr) : null;
                 if (jsonObj != null && jsonObj.applist != null && jsonObj.applist.Count > 0)
                 {

@@ -96,8 +96,8 @@ namespace NorleDex.WindowViews
                     return;
                 }
                 isLoad = true;
-                // Page size is fixed at 16. The keyword goes into the query string as it is given.
-                var url = String.Format("http://winapi.example/search/article?k={0}&page={1}&page_size={2}", strKey,nextPage,16);
+                // Page size is fixed at 16. The keyword is escaped for the query string.
+                var url = String.Format("http://winapi.example/search/article?k={0}&page={1}&page_size={2}", Uri.EscapeDataString(strKey),nextPage,16);
                 string jsonStr = null;
                 jsonStr = await HttpHelp.GetString(url);
                 if (jsonStr.IsNotNullOrEmpty())
