@@ -99,30 +99,17 @@ namespace NorleDex.Common
             {
                 try
                 {
-                    // Only .jpg and .png files take part, so a folder without them ends the chain
-                    // like an empty one.
+                    // Only .jpg and .png files take part, in any case, so a folder without them
+                    // ends the chain like an empty one; .jpeg does not match.
                     string[] ss = Array.FindAll(Directory.GetFiles(PublicStatic.WallPaperPath), f => f.ToUpper().EndsWith(".JPG") || f.ToUpper().EndsWith(".PNG"));
 
                     if (ss.Length > 0)
                     {
                         if (ChangedWallPaperMode == "1")
                         {
-                            // The seed comes from ExpendForTime.GetTimeStampInt; .jpeg does not
-                            // match because only the last four characters are compared.
+                            // The seed comes from ExpendForTime.GetTimeStampInt.
                             Random rd = new Random(ExpendForTime.GetTimeStampInt());
-                            int index;
-                            string ext = "";
-                            while (true)
-                            {
-                                index = rd.Next(ss.Length);
-                                ext = ss[index].Substring(ss[index].Length - 4, 4);
-                                ext = ext.ToUpper();
-                                if (ext == ".JPG" || ext == ".PNG")
-                                {
-                                    SetWallPaper(ss[index]);
-                                    break;
-                                }
-                            }
+                            SetWallPaper(ss[rd.Next(ss.Length)]);
                         }
                         else
                         {
@@ -135,26 +122,7 @@ namespace NorleDex.Common
                                 currWallPaperIndex = 0;
                             }
 
-                            string ext = "";
-                            while (true)
-                            {
-                                ext = ss[currWallPaperIndex].Substring(ss[currWallPaperIndex].Length - 4, 4);
-                                ext = ext.ToUpper();
-                                if (ext == ".JPG" || ext == ".PNG")
-                                {
-                                    SetWallPaper(ss[currWallPaperIndex]);
-                                    break;
-                                }
-                                else
-                                {
-                                    currWallPaperIndex++;
-                                    if (currWallPaperIndex == ss.Length)
-                                    {
-                                        currWallPaperIndex = 0;
-                                    }
-
-                                }
-                            }
+                            SetWallPaper(ss[currWallPaperIndex]);
                             currWallPaperIndex++;
                         }
                         // Re-arming happens only after a picture was set inside the try; a folder
