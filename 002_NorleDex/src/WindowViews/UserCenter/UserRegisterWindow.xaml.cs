@@ -82,7 +82,7 @@ namespace NorleDex.WindowViews.UserCenter
             }
 
             // Disabled to block a second submit while the request runs. Every failure path below
-            // turns it back on; on success the window closes instead.
+            // turns it back on while the terms are still agreed; on success the window closes instead.
             BtnForRegister.IsEnabled = false;
             try
             {                              
@@ -112,25 +112,25 @@ namespace NorleDex.WindowViews.UserCenter
                         }
                         else
                         {
-                            BtnForRegister.IsEnabled = true;
+                            BtnForRegister.IsEnabled = CheckBoxForRegister.IsChecked == true;
                             RegisterTip.Text = registerResult.msg + ", " + registerResult.error_msg;
                         }
                     }
                     else
                     {
-                        BtnForRegister.IsEnabled = true;
+                        BtnForRegister.IsEnabled = CheckBoxForRegister.IsChecked == true;
                         RegisterTip.Text = "注册失败，请稍候再试";
                     }
                 }
                 else
                 {
-                    BtnForRegister.IsEnabled = true;
+                    BtnForRegister.IsEnabled = CheckBoxForRegister.IsChecked == true;
                     RegisterTip.Text = "注册失败，请稍候再试";
                 }
             }
             catch (Exception)
             {
-                BtnForRegister.IsEnabled = true;
+                BtnForRegister.IsEnabled = CheckBoxForRegister.IsChecked == true;
                 RegisterTip.Text = "注册失败，请稍候再试";
             }
         }
