@@ -18,34 +18,34 @@ namespace SysUpdater
 
         static void Main(string[] args)
         {
-            int iRecved = 0;
+            int iWaited = 0;
 
             if (args.Length == 0)
                 return;
-            string s0 = System.Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData);
-            s0 = s0 + @"\Weifengke2In1";
+            string sAppDataDir = System.Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData);
+            sAppDataDir = sAppDataDir + @"\Weifengke2In1";
             
 
-            string ss = args[0] + @"\systemConfig.ini";
+            string sIniPath = args[0] + @"\systemConfig.ini";
 
             string sVer = "";
 
-            bool bIndure = true;
+            bool bWaiting = true;
             StringBuilder stb = new StringBuilder(1000);
             sVer = args[1];
-            while (bIndure)
+            while (bWaiting)
             {
-                GetPrivateProfileString("Settings", "Version", "1.0.0.0", stb, 1000, ss);
+                GetPrivateProfileString("Settings", "Version", "1.0.0.0", stb, 1000, sIniPath);
                 if (stb.ToString() == sVer)
                 {
                     //版本已经升级结束
-                    bIndure = false;
+                    bWaiting = false;
                 }
                 //阻塞时间2分钟超时退出
-                iRecved = iRecved + 1;
-                if (iRecved > 120)
+                iWaited = iWaited + 1;
+                if (iWaited > 120)
                 {
-                    bIndure = false;
+                    bWaiting = false;
                 }
 
                 //阻塞等待结束
