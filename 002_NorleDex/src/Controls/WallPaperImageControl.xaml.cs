@@ -51,12 +51,11 @@ namespace NorleDex.Controls
             {
                 // A null value is ignored, leaving the shared field, the tile's image and the
                 // displayed picture unchanged.
-                BitmapSource per_file = value as BitmapSource;
-                if (per_file != null)
+                if (value != null)
                 {
-                    SetValue(ImageFileProperty, per_file);
-                    file = per_file;
-                    SetImageFeedResult(per_file);
+                    SetValue(ImageFileProperty, value);
+                    file = value;
+                    SetImageFeedResult(value);
                 }
             }
         }

@@ -15,7 +15,7 @@ namespace NorleDex.Models
         public void OnPropertyChanged(string propertyName = "")
         {
             if (this.PropertyChanged != null)
-                this.PropertyChanged((object)this, new PropertyChangedEventArgs(propertyName));
+                this.PropertyChanged(this, new PropertyChangedEventArgs(propertyName));
         }
     }
 }

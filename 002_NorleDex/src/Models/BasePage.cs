@@ -18,12 +18,12 @@ namespace NorleDex.Models
         public void OnNotifyPropertyChanged([CallerMemberName] string propertyName = "")
         {
             if (this.PropertyChanged != null)
-                this.PropertyChanged((object) this, new PropertyChangedEventArgs(propertyName));
+                this.PropertyChanged(this, new PropertyChangedEventArgs(propertyName));
         }
 
         public BasePage()
         {
-            this.DataContext = (object) this;
+            this.DataContext = this;
         }
     }
 }

@@ -76,9 +76,8 @@ namespace NorleDex.PageViews.WanJi
             PublicStatic.PadModeMainPage.SetNavControlMenuType(Controls.NavControlForPage.MenuType.BtnForWanji);
             PublicStatic.CurrentPageKey = "WanJiBatteryManager";
 
-            // Seeded from the time stamp; the cast to int keeps only the low 32 bits of that
-            // value.
-            r = new Random((int)ExpendForTime.GetTimeStampInt());
+            // Seeded from the time stamp.
+            r = new Random(ExpendForTime.GetTimeStampInt());
 
             this.Loaded += BatteryManagerPage_Loaded;
             this.Unloaded += BatteryManagerPage_Unloaded;
@@ -257,7 +256,7 @@ namespace NorleDex.PageViews.WanJi
             {
                 // At exactly half full the chord is the full diameter, so the two ends are fixed
                 // at (0,90) and (180,90).
-                x_offset = (double)r;
+                x_offset = r;
                 y_offset = 90;
 
 
