@@ -134,29 +134,29 @@ namespace NorleDex.Common
         {
             try
             {
-                string[] files = Directory.GetDirectories(Environment.GetFolderPath(Environment.SpecialFolder.InternetCache) + @"\ie");
-                foreach (string file in files)
+                string[] ieDirs = Directory.GetDirectories(Environment.GetFolderPath(Environment.SpecialFolder.InternetCache) + @"\ie");
+                foreach (string dir in ieDirs)
                 {
-                    DirectoryInfo info = new DirectoryInfo(file);
+                    DirectoryInfo info = new DirectoryInfo(dir);
                     info.Delete(true);
                 }
-                string[] ie1 = Directory.GetFiles(Environment.GetFolderPath(Environment.SpecialFolder.InternetCache) + @"\ie");
-                foreach (string str2 in ie1)
+                string[] ieFiles = Directory.GetFiles(Environment.GetFolderPath(Environment.SpecialFolder.InternetCache) + @"\ie");
+                foreach (string file in ieFiles)
                 {
                     try
                     {
-                        FileInfo info2 = new FileInfo(str2);
-                        info2.Delete();
+                        FileInfo info = new FileInfo(file);
+                        info.Delete();
                     }
                     catch
                     {
                     }
                 }
                 //处理Low 文件夹
-                string[] files1 = Directory.GetDirectories(Environment.GetFolderPath(Environment.SpecialFolder.InternetCache) + @"\Low");
-                foreach (string file in files1)
+                string[] lowDirs = Directory.GetDirectories(Environment.GetFolderPath(Environment.SpecialFolder.InternetCache) + @"\Low");
+                foreach (string dir in lowDirs)
                 {
-                    DirectoryInfo info = new DirectoryInfo(file);
+                    DirectoryInfo info = new DirectoryInfo(dir);
                     info.Delete(true);
                 }
             }
@@ -195,8 +195,7 @@ namespace NorleDex.Common
                 string[] dirs = Directory.GetDirectories(path);
                 foreach (string dir in dirs)
                 {
-                    long num = size + await CleanDirectory(dir);
-                    size = num;
+                    size += await CleanDirectory(dir);
                 }
             }
             catch
