@@ -270,14 +270,14 @@ namespace NorleDex.PC_Pages.UserCenter
             cirImgFace.Margin = new Thickness(0, 10, 10, 20);
             spUserInfo.VerticalAlignment = VerticalAlignment.Center;
             TextBlock txtUserName = new TextBlock();
-            ResourceDictionary reader = new ResourceDictionary();
+            ResourceDictionary rd = new ResourceDictionary();
             // The shared style dictionary is merged on the first reply only. After that the
             // AppTextForeground key is found and no further copies are added.
             if (!this.Resources.Contains("AppTextForeground"))
             {
-                reader = Application.LoadComponent(new Uri("/Resources/StyleForCommon.xaml",
+                rd = Application.LoadComponent(new Uri("/Resources/StyleForCommon.xaml",
                     UriKind.Relative)) as ResourceDictionary;
-                this.Resources.MergedDictionaries.Add(reader);
+                this.Resources.MergedDictionaries.Add(rd);
             }
             txtUserName.Foreground = this.Resources["AppTextForeground"] as SolidColorBrush;
             txtUserName.FontSize = 15;

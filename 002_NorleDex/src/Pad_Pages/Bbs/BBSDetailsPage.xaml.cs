@@ -1092,8 +1092,8 @@ namespace NorleDex.Pad_Pages.Bbs
             Grid grid = new Grid();
             CircleImage circleImage = new CircleImage();
 
-            StackPanel stackForFace = new StackPanel();
-            TextBlock txtTime = new TextBlock();
+            StackPanel stackForName = new StackPanel();
+            TextBlock txtFloor = new TextBlock();
 
             grid.ColumnDefinitions.Add(new ColumnDefinition()
             {
@@ -1109,8 +1109,8 @@ namespace NorleDex.Pad_Pages.Bbs
             });
 
             Grid.SetColumn(circleImage, 0);
-            Grid.SetColumn(stackForFace, 1);
-            Grid.SetColumn(txtTime, 2);
+            Grid.SetColumn(stackForName, 1);
+            Grid.SetColumn(txtFloor, 2);
 
 
             circleImage.UserImage = item.face;
@@ -1118,7 +1118,7 @@ namespace NorleDex.Pad_Pages.Bbs
             circleImage.Width = 65;
             circleImage.Margin = new Thickness(0, 10, 10, 20);
 
-            stackForFace.VerticalAlignment = VerticalAlignment.Center;
+            stackForName.VerticalAlignment = VerticalAlignment.Center;
             TextBlock txtName = new TextBlock();
             ResourceDictionary rd = new ResourceDictionary();
             // The shared style dictionary is merged once per page and only when the key is not
@@ -1136,25 +1136,25 @@ namespace NorleDex.Pad_Pages.Bbs
             // always black.
             txtName.Foreground = new SolidColorBrush(Colors.Black);
 
-            TextBlock txtDay = new TextBlock();
+            TextBlock txtAddtime = new TextBlock();
 
-            txtDay.FontSize = 16;
-            txtDay.Margin = new Thickness(0, 10, 0, 0);
-            txtDay.Foreground = new SolidColorBrush(Color.FromArgb(255, 124, 124, 124));
-            txtDay.Text = item.addtime;
+            txtAddtime.FontSize = 16;
+            txtAddtime.Margin = new Thickness(0, 10, 0, 0);
+            txtAddtime.Foreground = new SolidColorBrush(Color.FromArgb(255, 124, 124, 124));
+            txtAddtime.Text = item.addtime;
 
-            txtTime.Margin = new Thickness(0, 0, 20, 0);
-            txtTime.HorizontalAlignment = HorizontalAlignment.Right;
-            txtTime.VerticalAlignment = VerticalAlignment.Center;
-            txtTime.FontSize = 16;
-            txtTime.Foreground = new SolidColorBrush(Color.FromArgb(255, 129, 173, 93));
+            txtFloor.Margin = new Thickness(0, 0, 20, 0);
+            txtFloor.HorizontalAlignment = HorizontalAlignment.Right;
+            txtFloor.VerticalAlignment = VerticalAlignment.Center;
+            txtFloor.FontSize = 16;
+            txtFloor.Foreground = new SolidColorBrush(Color.FromArgb(255, 129, 173, 93));
 
-            txtTime.Inlines.Add(new Run()
+            txtFloor.Inlines.Add(new Run()
             {
                 Text = item.floor
             });
 
-            txtTime.Inlines.Add(new Run()
+            txtFloor.Inlines.Add(new Run()
             {
                 Text = "楼"
             });
@@ -1172,11 +1172,11 @@ namespace NorleDex.Pad_Pages.Bbs
                 Margin = new Thickness(0, 10, 0, 10),
             };
 
-            stackForFace.Children.Add(txtName);
-            stackForFace.Children.Add(txtDay);
+            stackForName.Children.Add(txtName);
+            stackForName.Children.Add(txtAddtime);
             grid.Children.Add(circleImage);
-            grid.Children.Add(stackForFace);
-            grid.Children.Add(txtTime);
+            grid.Children.Add(stackForName);
+            grid.Children.Add(txtFloor);
 
             sp.Children.Add(grid);
             sp.Children.Add(rcp);

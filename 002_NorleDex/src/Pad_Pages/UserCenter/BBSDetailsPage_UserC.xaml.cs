@@ -1080,8 +1080,8 @@ namespace NorleDex.Pad_Pages.UserCenter
             };
 
             var grid = new Grid();
-            var _CircleImage_ = new CircleImage();
-            var TextBlockInGrid = new StackPanel();
+            var circleImage = new CircleImage();
+            var stackForName = new StackPanel();
             var txt_Name = new TextBlock();
             var txt_Floor = new TextBlock();
 
@@ -1099,27 +1099,27 @@ namespace NorleDex.Pad_Pages.UserCenter
                 Width = GridLength.Auto
             });
 
-            Grid.SetColumn(_CircleImage_, 0);
-            Grid.SetColumn(TextBlockInGrid, 1);
+            Grid.SetColumn(circleImage, 0);
+            Grid.SetColumn(stackForName, 1);
             Grid.SetColumn(txt_Floor, 2);
-            _CircleImage_.UserImage = item.face;
-            _CircleImage_.Height = 65;
-            _CircleImage_.Width = 65;
-            _CircleImage_.Margin = new Thickness(0, 10, 10, 20);
+            circleImage.UserImage = item.face;
+            circleImage.Height = 65;
+            circleImage.Width = 65;
+            circleImage.Margin = new Thickness(0, 10, 10, 20);
 
-            TextBlockInGrid.VerticalAlignment = VerticalAlignment.Center;
+            stackForName.VerticalAlignment = VerticalAlignment.Center;
 
-            var txt_Name_Foreground = new ResourceDictionary();
+            var rd = new ResourceDictionary();
 
 
             // Merges the shared style dictionary only once per page, the first time a comment is
             // built without AppTextForeground in the page resources.
             if (!Resources.Contains("AppTextForeground"))
             {
-                txt_Name_Foreground =
+                rd =
                     Application.LoadComponent(new Uri("/Resources/StyleForCommon.xaml", UriKind.Relative)) as
                         ResourceDictionary;
-                Resources.MergedDictionaries.Add(txt_Name_Foreground);
+                Resources.MergedDictionaries.Add(rd);
             }
 
             txt_Name.Foreground = Resources["AppTextForeground"] as SolidColorBrush;
@@ -1141,11 +1141,11 @@ namespace NorleDex.Pad_Pages.UserCenter
             txt_Floor.Inlines.Add(new Run() { Text = item.floor });
             txt_Floor.Inlines.Add(new Run() { Text = "楼" });
 
-            var _RichContentPostBox_ = new RichContentPostBox();
+            var richContentPostBox = new RichContentPostBox();
             // Comment bodies are capped at 75 high. This keeps the fixed CommentHeight slot per
             // comment used by the column arithmetic above roughly accurate.
-            _RichContentPostBox_.MaxHeight = 75;
-            _RichContentPostBox_.RichContent = item.content;
+            richContentPostBox.MaxHeight = 75;
+            richContentPostBox.RichContent = item.content;
 
             var border = new Border()
             {
@@ -1155,13 +1155,13 @@ namespace NorleDex.Pad_Pages.UserCenter
             };
 
 
-            TextBlockInGrid.Children.Add(txt_Name);
-            TextBlockInGrid.Children.Add(txt_Addtime);
-            grid.Children.Add(_CircleImage_);
-            grid.Children.Add(TextBlockInGrid);
+            stackForName.Children.Add(txt_Name);
+            stackForName.Children.Add(txt_Addtime);
+            grid.Children.Add(circleImage);
+            grid.Children.Add(stackForName);
             grid.Children.Add(txt_Floor);
             split.Children.Add(grid);
-            split.Children.Add(_RichContentPostBox_);
+            split.Children.Add(richContentPostBox);
             split.Children.Add(border);
             return split;
         }
