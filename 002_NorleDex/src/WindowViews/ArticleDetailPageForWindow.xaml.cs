@@ -352,9 +352,9 @@ namespace NorleDex.WindowViews
                     if (!item.str.Equals("\r\n"))
                     {
                         item.str = item.str.Replace("\r\n", " ").Replace("*", " ").Replace("&nbsp;", " ");
-                        var grid1 = new TextBlock { TextWrapping = System.Windows.TextWrapping.WrapWithOverflow, LineHeight = 24, FontFamily = new FontFamily("微软雅黑"), FontSize = 16, Foreground = new SolidColorBrush(Color.FromArgb(255, 125, 125, 125)) };
-                        grid1.Text = "\r\n" + item.str + "\r\n";
-                        ParagraphForArticle.Inlines.Add(grid1);
+                        var txtContent = new TextBlock { TextWrapping = System.Windows.TextWrapping.WrapWithOverflow, LineHeight = 24, FontFamily = new FontFamily("微软雅黑"), FontSize = 16, Foreground = new SolidColorBrush(Color.FromArgb(255, 125, 125, 125)) };
+                        txtContent.Text = "\r\n" + item.str + "\r\n";
+                        ParagraphForArticle.Inlines.Add(txtContent);
                     }
                 }
                 else if (item.type == "em")
